@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Newtonsoft.Json;
+using Postbook.Properties;
+using HttpUtility = System.Web.HttpUtility;
+
+namespace Postbook.BingMaps
+{
+    /// <summary>
+    /// Помощник по работе с Bing Maps
+    /// </summary>
+    public static class BingMapsHelper
+    {
+        /// <summary>
+        /// Получает информацию об адресе
+        /// </summary>
+        /// <param name="addressLine">Адрес</param>
+        /// <param name="postalCode">Почтовый индекс</param>
+        /// <param name="locality">Город</param>
+        /// <returns>Информация об адресе</returns>
+        /// <exception cref="ArgumentException"></exception>
+        /// <exception cref="System.Net.Http.HttpRequestException"></exception>
+        /// <exception cref="System.Collections.Generic.KeyNotFoundException"></exception>
+        public static BingMapsInfo GetBingMapsInfoByAddress(string addressLine, string postalCode, string locality)
+        {
+            BingMapsInfo result = new BingMapsInfo();
+
+            if (string.IsNullOrEmpty(addressLine) && string.IsNullOrEmpty(postalCode) && string.IsNullOrEmpty(locality))
+                throw new ArgumentException();
+
+            using (HttpClient client = new HttpClient())
+            {
+                string url = string.Format(
+                    Resources.BingMapsUrlByAddress,
+                    HttpUtility.UrlEncode(locality),
+                    HttpUtility.UrlEncode(postalCode),
+                    HttpUtility.UrlEncode(addressLine),
+                    Resources.BingMapsKey);
+
+                client.DefaultRequestHeaders.Add("User-Agent", "Anything");
+                client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+
+                var response = client.GetAsync(url).Result;
+                response.EnsureSuccessStatusCode();
+                dynamic packageList = JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
+
+                foreach (var package in packageList.resourceSets)
+                {
+                    foreach (var resource in package.resources)
+                    {
+                        result.AddressLine = resource.address.addressLine;
+                        result.FormattedAddress = resource.address.formattedAddress;
+                        result.Locality = resource.address.locality;
+                        result.PostalCode = resource.address.postalCode;
+                        result.Latitude = (double)resource.point.coordinates[0];
+                        result.Longitude = (double)resource.point.coordinates[1];
+                    }
+                }
+
+                if (
+                    string.IsNullOrEmpty(result.AddressLine) ||
+                    string.IsNullOrEmpty(result.FormattedAddress) ||
+                    string.IsNullOrEmpty(result.Locality) ||
+                    string.IsNullOrEmpty(result.PostalCode) ||
+                    !result.Latitude.HasValue ||
+                    !result.Longitude.HasValue)
+                {
+                    throw new KeyNotFoundException();
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Получает информацию об адресе
+        /// </summary>
+        /// <param name="query">Строка запроса</param>
+        /// <returns>Информация об адресе</returns>
+        /// <exception cref="ArgumentException"></exception>
+        /// <exception cref="System.Net.Http.HttpRequestException"></exception>
+        /// <exception cref="System.Collections.Generic.KeyNotFoundException"></exception>
+        public static BingMapsInfo GetBingMapsInfoByQuery(string query)
+        {
+            BingMapsInfo result = new BingMapsInfo();
+
+            if (string.IsNullOrEmpty(query))
+                throw new ArgumentException();
+
+            using (HttpClient client = new HttpClient())
+            {
+                string url = string.Format(
+                    Resources.BingMapsUrlByQuery,
+                    HttpUtility.UrlEncode(query),
+                    Resources.BingMapsKey);
+
+                client.DefaultRequestHeaders.Add("User-Agent", "Anything");
+                client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+
+                var response = client.GetAsync(url).Result;
+                response.EnsureSuccessStatusCode();
+                dynamic packageList = JsonConvert.DeserializeObject(response.Content.ReadAsStringAsync().Result);
+
+                foreach (var package in packageList.resourceSets)
+                {
+                    foreach (var resource in package.resources)
+                    {
+                        result.AddressLine = resource.address.addressLine;
+                        result.FormattedAddress = resource.address.formattedAddress;
+                        result.Locality = resource.address.locality;
+                        result.PostalCode = resource.address.postalCode;
+                        result.Latitude = (double)resource.point.coordinates[0];
+                        result.Longitude = (double)resource.point.coordinates[1];
+                    }
+                }
+
+                if (
+                    string.IsNullOrEmpty(result.AddressLine) ||
+                    string.IsNullOrEmpty(result.FormattedAddress) ||
+                    string.IsNullOrEmpty(result.Locality) ||
+                    string.IsNullOrEmpty(result.PostalCode) ||
+                    !result.Latitude.HasValue ||
+                    !result.Longitude.HasValue)
+                {
+                    throw new KeyNotFoundException();
+                }
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,596 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Printing;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using Postbook.Configuration;
+using Postbook.Definitions;
+using Postbook.Properties;
+using TaskDialogInterop;
+using Xceed.Wpf.Toolkit;
+
+namespace Postbook
+{
+    public partial class WindowReceiptLabelManualConfiguration : Window
+    {
+        #region Constructors
+
+        public WindowReceiptLabelManualConfiguration()
+        {
+            InitializeComponent();
+
+            try
+            {
+                // Anzeigeoptionen anwenden
+                if (GlobalConfiguration.ReferToPerson)
+                {
+                    if (UserConfiguration.DefaultZoomLevel != null)
+                    {
+                        ScaleFactor = (float)UserConfiguration.DefaultZoomLevel / 100;
+                    }
+                }
+
+                // Fenstertitel festlegen
+                Title = Common.GetWindowTitle();
+
+                // Abweichungskorrektur
+                dudLabelWidth.Value = LocalConfiguration.ReceiptLabelDefaultWidth;
+                dudLabelHeight.Value = LocalConfiguration.ReceiptLabelDefaultHeight;
+                dudMarginTop.Value = LocalConfiguration.ReceiptLabelDefaultMarginTop;
+                dudMarginRight.Value = LocalConfiguration.ReceiptLabelDefaultMarginRight;
+                dudMarginBottom.Value = LocalConfiguration.ReceiptLabelDefaultMarginBottom;
+                dudMarginLeft.Value = LocalConfiguration.ReceiptLabelDefaultMarginLeft;
+
+                var cbiFont1 = new ComboBoxItem();
+                cbiFont1.Content = Properties.Resources.TextNoSelection;
+                cbiFont1.Tag = string.Empty;
+                cboFont1Name.Items.Add(cbiFont1);
+
+                foreach (var ffTemp in System.Drawing.FontFamily.Families)
+                {
+                    if (ffTemp.IsStyleAvailable(System.Drawing.FontStyle.Regular))
+                    {
+                        var cbiTemp = new ComboBoxItem();
+                        cbiTemp.Content = ffTemp.Name;
+                        cbiTemp.Tag = ffTemp.Name;
+                        cboFont1Name.Items.Add(cbiTemp);
+                    }
+                }
+
+                cboFont1Name.SelectedValue = LocalConfiguration.ReceiptLabelDefaultFont1Name;
+                iudFont1Size.Value = LocalConfiguration.ReceiptLabelDefaultFont1Size;
+                txtFont1TextQualifier.Text = LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier;
+
+                var cbiFont2 = new ComboBoxItem();
+                cbiFont2.Content = Properties.Resources.TextNoSelection;
+                cbiFont2.Tag = string.Empty;
+                cboFont2Name.Items.Add(cbiFont2);
+
+                foreach (var ffTemp in System.Drawing.FontFamily.Families)
+                {
+                    if (ffTemp.IsStyleAvailable(System.Drawing.FontStyle.Regular))
+                    {
+                        var cbiTemp = new ComboBoxItem();
+                        cbiTemp.Content = ffTemp.Name;
+                        cbiTemp.Tag = ffTemp.Name;
+                        cboFont2Name.Items.Add(cbiTemp);
+                    }
+                }
+
+                cboFont2Name.SelectedValue = LocalConfiguration.ReceiptLabelDefaultFont2Name;
+                iudFont2Size.Value = LocalConfiguration.ReceiptLabelDefaultFont2Size;
+
+                var assembly = Assembly.GetEntryAssembly();
+                var strPathFile = Path.Combine(Common.GetApplicationDataPath(new Version(assembly.GetName().Version.Major - 1, assembly.GetName().Version.Minor)), "postbook.ini");
+                btnLocalSettingsImportFromPreviousVersion.Visibility = File.Exists(strPathFile) ? Visibility.Visible : Visibility.Collapsed;
+
+                // Etikettendrucker
+                cboLabelPrinterName.ItemsSource = Common.GetInstalledPrinters();
+
+                if (!string.IsNullOrEmpty(LocalConfiguration.DefaultLabelPrinterName))
+                {
+                    if (Common.IsValidPrinter(LocalConfiguration.DefaultLabelPrinterName))
+                    {
+                        cboLabelPrinterName.SelectedValue = LocalConfiguration.DefaultLabelPrinterName;
+                    }
+                    else
+                    {
+                        cboLabelPrinterName.SelectedValue = Common.GetDefaultPrinterName();
+                        TaskDialog.ShowError(Properties.Resources.MessageText046);
+                    }
+                }
+                else
+                {
+                    cboLabelPrinterName.SelectedValue = Common.GetDefaultPrinterName();
+                }
+
+                // Vorschaukanvas für Vorschau vergrößern
+                canvas1.Height = Common.ConvertMmToDip(dudLabelHeight.Maximum.Value);
+                canvas1.Width = Common.ConvertMmToDip(dudLabelWidth.Maximum.Value);
+            }
+            catch (Exception ex)
+            {
+                TaskDialog.ShowError(string.Empty, string.Empty, ex, true);
+            }
+        }
+
+        #endregion Constructors
+
+        #region Properties
+
+        private int? mailID;
+
+        public int? MailID
+        {
+            get { return mailID; }
+            set { mailID = value; }
+        }
+
+        private string labelLine1Text
+        {
+            get
+            {
+                var value = string.Empty;
+
+                if (mailID != null)
+                {
+                    value = MailDB.Open((int)mailID).DisplayString;
+                }
+
+                return value;
+            }
+        }
+
+        private string labelLine2Text
+        {
+            get
+            {
+                var value = string.Empty;
+
+                if (mailID != null)
+                {
+                    value = MailDB.Open((int)mailID).EntryDate.Value.ToShortDateString();
+                }
+
+                return value;
+            }
+        }
+
+        private double ScaleFactor
+        {
+            get
+            {
+                return gridScaleTransform.ScaleX;
+            }
+
+            set
+            {
+                Width = Width / gridScaleTransform.ScaleX * value;
+                Height = Height / gridScaleTransform.ScaleY * value;
+                gridScaleTransform.ScaleX = value;
+                gridScaleTransform.ScaleY = value;
+            }
+        }
+
+        #endregion Properties
+
+        #region Event-Procedures
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
+
+        private void btnLocalSettingsApply_Click(object sender, RoutedEventArgs e)
+        {
+            if (TaskDialog.ShowQuestion(Properties.Resources.MessageText015, string.Empty, MessageBoxResult.Yes) == MessageBoxResult.Yes)
+            {
+                try
+                {
+                    LocalConfiguration.ReceiptLabelDefaultWidth = (double)dudLabelWidth.Value;
+                    LocalConfiguration.ReceiptLabelDefaultHeight = (double)dudLabelHeight.Value;
+                    LocalConfiguration.ReceiptLabelDefaultMarginTop = (double)dudMarginTop.Value;
+                    LocalConfiguration.ReceiptLabelDefaultMarginRight = (double)dudMarginRight.Value;
+                    LocalConfiguration.ReceiptLabelDefaultMarginBottom = (double)dudMarginBottom.Value;
+                    LocalConfiguration.ReceiptLabelDefaultMarginLeft = (double)dudMarginLeft.Value;
+                    LocalConfiguration.ReceiptLabelDefaultFont1Name = cboFont1Name.SelectedValue.ToString();
+                    LocalConfiguration.ReceiptLabelDefaultFont1Size = (int)iudFont1Size.Value;
+                    LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier = txtFont1TextQualifier.Text;
+                    LocalConfiguration.ReceiptLabelDefaultFont2Name = cboFont2Name.SelectedValue.ToString();
+                    LocalConfiguration.ReceiptLabelDefaultFont2Size = (int)iudFont2Size.Value;
+
+                    if (!LocalConfiguration.Update())
+                    {
+                        throw new Exception();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    TaskDialog.ShowError(Properties.Resources.MessageText017, string.Empty, ex, false);
+                }
+            }
+        }
+
+        private void btnLocalSettingsImportFromPreviousVersion_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var assembly = Assembly.GetEntryAssembly();
+                var strPathFile = Path.Combine(Common.GetApplicationDataPath(new Version(assembly.GetName().Version.Major - 1, assembly.GetName().Version.Minor)), "postbook.ini");
+
+                if (!File.Exists(strPathFile))
+                {
+                    throw new Exception();
+                }
+
+                var xmlDoc = new System.Xml.XmlDocument();
+                xmlDoc.Load(strPathFile);
+                dudLabelWidth.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultWidth").InnerText);
+                dudLabelHeight.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultHeight").InnerText);
+                dudMarginTop.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginTop").InnerText);
+                dudMarginRight.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginRight").InnerText);
+                dudMarginBottom.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginBottom").InnerText);
+                dudMarginLeft.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginLeft").InnerText);
+                cboFont1Name.SelectedValue = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1Name").InnerText;
+                iudFont1Size.Value = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1Size").InnerText);
+                txtFont1TextQualifier.Text = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1TextQualifier").InnerText;
+                cboFont2Name.SelectedValue = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont2Name").InnerText;
+                iudFont2Size.Value = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont2Size").InnerText);
+            }
+            catch (Exception ex)
+            {
+                TaskDialog.ShowError(Properties.Resources.MessageText100, string.Empty, ex, false);
+            }
+        }
+
+        private void btnLocalSettingsReset_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var strPathFile = Path.Combine(Common.GetApplicationDataPath(), "Defaults", "postbook.ini");
+
+                if (!File.Exists(strPathFile))
+                {
+                    throw new Exception();
+                }
+
+                var xmlDoc = new System.Xml.XmlDocument();
+                xmlDoc.Load(strPathFile);
+                dudLabelWidth.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultWidth").InnerText);
+                dudLabelHeight.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultHeight").InnerText);
+                dudMarginTop.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginTop").InnerText);
+                dudMarginRight.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginRight").InnerText);
+                dudMarginBottom.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginBottom").InnerText);
+                dudMarginLeft.Value = Convert.ToDouble(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultMarginLeft").InnerText);
+                cboFont1Name.SelectedValue = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1Name").InnerText;
+                iudFont1Size.Value = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1Size").InnerText);
+                txtFont1TextQualifier.Text = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont1TextQualifier").InnerText;
+                cboFont2Name.SelectedValue = xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont2Name").InnerText;
+                iudFont2Size.Value = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("/LocalConfiguration/ReceiptLabel_DefaultFont2Size").InnerText);
+            }
+            catch (Exception ex)
+            {
+                TaskDialog.ShowError(Properties.Resources.MessageText099, string.Empty, ex, false);
+            }
+        }
+
+        private void btnPrint_Click(object sender, RoutedEventArgs e)
+        {
+            if (labelLine1Text != string.Empty && labelLine2Text != string.Empty)
+            {
+                try
+                {
+                    var intLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
+                    var intLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
+                    var intLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
+                    var intLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
+                    var intLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
+                    var intLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
+                    var strJobDescription = "Postbuch Eingangsbeleg " + ((double)dudLabelWidth.Value).ToString("N1") + " mm x " + ((double)dudLabelHeight.Value).ToString("N1") + " mm";
+                    var printDialog = new PrintDialog();
+                    printDialog.PrintQueue = new PrintQueue(new PrintServer(), cboLabelPrinterName.SelectedValue.ToString());
+                    var fixedDoc = new FixedDocument(); // Seitengröße weit vor der Zuweisung der Inhalte festlegen, sonst dürfen sie den "weißen Rand" je nach Drucker nicht bemessen
+                    fixedDoc.DocumentPaginator.PageSize = new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight);
+                    var fixedPage1 = new FixedPage();
+                    fixedPage1.Height = fixedDoc.DocumentPaginator.PageSize.Height;
+                    fixedPage1.Width = fixedDoc.DocumentPaginator.PageSize.Width;
+                    var intLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
+                    var intLabelFont1Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
+                    var intLabelFont1Height = Math.Min(intLabelFont1LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom);
+
+                    if (intLabelFont1Width > 0 && intLabelFont1Height > 0)
+                    {
+                        var textBlock1 = new TextBlock();
+                        if (LocalConfiguration.DebugMode) { textBlock1.Background = Brushes.LightGray; }
+                        textBlock1.FontFamily = new FontFamily(cboFont1Name.SelectedValue.ToString());
+                        textBlock1.FontSize = Common.ConvertPointToPixel((int)iudFont1Size.Value);
+                        textBlock1.Height = intLabelFont1Height;
+                        textBlock1.Margin = new Thickness(intLabelMarginLeft, intLabelMarginTop, 0, 0);
+                        textBlock1.Text = txtFont1TextQualifier.Text + labelLine1Text + txtFont1TextQualifier.Text;
+                        textBlock1.TextAlignment = TextAlignment.Center;
+                        textBlock1.Width = intLabelFont1Width;
+                        fixedPage1.Children.Add(textBlock1);
+                    }
+
+                    var intLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
+                    var intLabelFont2Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
+                    var intLabelFont2Height = Math.Min(intLabelFont2LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom - intLabelFont1Height - intLabelFont2LineSpace * 0.5);
+
+                    if (intLabelFont2Width > 0 && intLabelFont2Height > 0)
+                    {
+                        var textBlock2 = new TextBlock();
+                        if (LocalConfiguration.DebugMode) { textBlock2.Background = Brushes.LightGray; }
+                        textBlock2.FontFamily = new FontFamily(cboFont2Name.SelectedValue.ToString());
+                        textBlock2.FontSize = Common.ConvertPointToPixel((int)iudFont2Size.Value);
+                        textBlock2.Height = intLabelFont2Height;
+                        textBlock2.Margin = new Thickness(intLabelMarginLeft, intLabelMarginTop + intLabelFont1Height + intLabelFont2LineSpace * 0.5, 0, 0);
+                        textBlock2.Text = labelLine2Text;
+                        textBlock2.TextAlignment = TextAlignment.Center;
+                        textBlock2.Width = intLabelFont2Width;
+                        fixedPage1.Children.Add(textBlock2);
+                    }
+
+                    var pageContent = new PageContent();
+                    pageContent.Child = fixedPage1;
+                    fixedDoc.Pages.Add(pageContent);
+                    printDialog.PrintDocument(fixedDoc.DocumentPaginator, strJobDescription);
+                }
+                catch (Exception ex)
+                {
+                    TaskDialog.ShowError(Properties.Resources.MessageText047, string.Empty, ex, false);
+                }
+            }
+            else
+            {
+                TaskDialog.ShowError(Properties.Resources.MessageText042);
+            }
+        }
+
+        private void cboFont1Name_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            InvalidateVisual();
+        }
+
+        private void cboFont2Name_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            InvalidateVisual();
+        }
+
+        private void dudLabelHeight_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudMarginTop.Value != null)
+            {
+                if (dudMarginBottom.Value != null)
+                {
+                    var dblMargins = (double)dudMarginTop.Value + (double)dudMarginBottom.Value;
+
+                    if ((double)dudLabelHeight.Value < dblMargins)
+                    {
+                        dudLabelHeight.Value = dblMargins;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void dudLabelWidth_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudMarginLeft.Value != null)
+            {
+                if (dudMarginRight.Value != null)
+                {
+                    var dblMargins = (double)dudMarginLeft.Value + (double)dudMarginRight.Value;
+
+                    if ((double)dudLabelWidth.Value < dblMargins)
+                    {
+                        dudLabelWidth.Value = dblMargins;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void dudMarginBottom_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudLabelHeight.Value != null)
+            {
+                if (dudMarginTop.Value != null)
+                {
+                    var dblDiff = (double)dudLabelHeight.Value - (double)dudMarginTop.Value;
+
+                    if ((double)dudMarginBottom.Value > dblDiff)
+                    {
+                        dudMarginBottom.Value = dblDiff;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void dudMarginLeft_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudLabelWidth.Value != null)
+            {
+                if (dudMarginRight.Value != null)
+                {
+                    var dblDiff = (double)dudLabelWidth.Value - (double)dudMarginRight.Value;
+
+                    if ((double)dudMarginLeft.Value > dblDiff)
+                    {
+                        dudMarginLeft.Value = dblDiff;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void dudMarginRight_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudLabelWidth.Value != null)
+            {
+                if (dudMarginLeft.Value != null)
+                {
+                    var dblDiff = (double)dudLabelWidth.Value - (double)dudMarginLeft.Value;
+
+                    if ((double)dudMarginRight.Value > dblDiff)
+                    {
+                        dudMarginRight.Value = dblDiff;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void dudMarginTop_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (dudLabelHeight.Value != null)
+            {
+                if (dudMarginBottom.Value != null)
+                {
+                    var dblDiff = (double)dudLabelHeight.Value - (double)dudMarginBottom.Value;
+
+                    if ((double)dudMarginTop.Value > dblDiff)
+                    {
+                        dudMarginTop.Value = dblDiff;
+                    }
+                }
+            }
+
+            InvalidateVisual();
+        }
+
+        private void iudFont1Size_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            InvalidateVisual();
+        }
+
+        private void iudFont2Size_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            InvalidateVisual();
+        }
+
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs args)
+        {
+            base.OnPreviewMouseDown(args);
+        }
+
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs args)
+        {
+            base.OnPreviewMouseWheel(args);
+
+            // Leider nur näherungsweise möglich, da sich ein allgemeiner Zoomfaktor für ein- und zweigeschossige Fenster unterscheidet
+            if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+            {
+                if (args.Delta > 0 && ScaleFactor < 2) // Ctrl + Wheel up
+                {
+                    ScaleFactor += .1;
+                }
+                else if (args.Delta < 0 && ScaleFactor > 0.5) // Ctrl + Wheel down
+                {
+                    ScaleFactor -= .1;
+                }
+            }
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            base.OnRender(dc);
+
+            try
+            {
+                // Etikettendimension
+                var intLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
+                var intLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
+                var intLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
+                var intLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
+                var intLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
+                var intLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
+
+                // Vorschau der Dimension
+                rectPreview1.Height = intLabelHeight;
+                rectPreview1.Width = intLabelWidth;
+                rectPreview2.Height = intLabelHeight - intLabelMarginTop - intLabelMarginBottom;
+                rectPreview2.Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
+                Canvas.SetLeft(rectPreview2, intLabelMarginLeft);
+                Canvas.SetTop(rectPreview2, intLabelMarginTop);
+
+                // Vorschau vom Text
+                var intLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
+                var intLabelFont1Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
+                var intLabelFont1Height = Math.Min(intLabelFont1LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom);
+
+                if (intLabelFont1Width > 0 && intLabelFont1Height > 0)
+                {
+                    if (LocalConfiguration.DebugMode) { tbPreview1.Background = Brushes.LightGray; }
+                    tbPreview1.FontFamily = new FontFamily(cboFont1Name.SelectedValue.ToString());
+                    tbPreview1.FontSize = Common.ConvertPointToPixel((int)iudFont1Size.Value);
+                    tbPreview1.Height = intLabelFont1Height;
+                    tbPreview1.Text = txtFont1TextQualifier.Text + labelLine1Text + txtFont1TextQualifier.Text;
+                    tbPreview1.Visibility = Visibility.Visible;
+                    tbPreview1.Width = intLabelFont1Width;
+                    Canvas.SetLeft(tbPreview1, intLabelMarginLeft);
+                    Canvas.SetTop(tbPreview1, intLabelMarginTop);
+                }
+                else
+                {
+                    tbPreview1.Visibility = Visibility.Hidden;
+                }
+
+                var intLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
+                var intLabelFont2Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
+                var intLabelFont2Height = Math.Min(intLabelFont2LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom - intLabelFont1Height - intLabelFont2LineSpace * 0.5);
+
+                if (intLabelFont2Width > 0 && intLabelFont2Height > 0)
+                {
+                    if (LocalConfiguration.DebugMode) { tbPreview2.Background = Brushes.LightGray; }
+                    tbPreview2.FontFamily = new FontFamily(cboFont2Name.SelectedValue.ToString());
+                    tbPreview2.FontSize = Common.ConvertPointToPixel((int)iudFont2Size.Value);
+                    tbPreview2.Height = intLabelFont2Height;
+                    tbPreview2.Text = labelLine2Text;
+                    tbPreview2.Visibility = Visibility.Visible;
+                    tbPreview2.Width = intLabelFont2Width;
+                    Canvas.SetLeft(tbPreview2, intLabelMarginLeft);
+                    Canvas.SetTop(tbPreview2, intLabelMarginTop + intLabelFont1Height + intLabelFont2LineSpace * 0.5);
+                }
+                else
+                {
+                    tbPreview2.Visibility = Visibility.Hidden;
+                }
+            }
+            catch (Exception ex)
+            {
+                TaskDialog.ShowError(string.Empty, string.Empty, ex, true);
+            }
+        }
+
+        private void txtFont1TextQualifier_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            InvalidateVisual();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // aktuelles Element auswählen
+                MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+            }
+            catch (Exception ex)
+            {
+                TaskDialog.ShowError(string.Empty, string.Empty, ex, true);
+            }
+        }
+
+        #endregion Event-Procedures
+    }
+}
