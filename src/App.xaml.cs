@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Postbook
+{
+    public partial class App : Application
+    {
+    }
+}
