@@ -641,7 +641,7 @@ namespace Postbook
                                 mailItem.Remarks = mailItem.Remarks + Environment.NewLine + appendix;
                             }
                             mailItem.TimeStamp = DateTime.Now;
-                            if (Definitions.MailDB.Update(mailItem) != Definitions.ActionResult.ActionSucceeded)
+                            if (Definitions.MailDB.Update(mailItem) != ReturnValue.NoError)
                             {
                                 throw new Exception();
                             }
@@ -689,7 +689,7 @@ namespace Postbook
                             BoxFilter_radUserMode4.IsChecked.Value ||
                             BoxFilter_radUserMode5.IsChecked.Value)
                         {
-                            if (Definitions.MailDB.Delete(mailItem) != Definitions.ActionResult.ActionSucceeded)
+                            if (Definitions.MailDB.Delete(mailItem) != ReturnValue.NoError)
                             {
                                 throw new Exception();
                             }
@@ -701,7 +701,7 @@ namespace Postbook
                             {
                                 throw new Exception();
                             }
-                            if (Definitions.CarbonCopyDB.Delete(carbonCopyItem) != Definitions.ActionResult.ActionSucceeded)
+                            if (Definitions.CarbonCopyDB.Delete(carbonCopyItem) != ReturnValue.NoError)
                             {
                                 throw new Exception();
                             }

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Postbook.Configuration;
-using Pelvinex;
 
 namespace Postbook {
     public partial class WindowMailList : Window {

@@ -10,8 +10,6 @@ using Postbook.Definitions;
 
 namespace Postbook
 {
-    public enum WindowMediumMode { Add, Edit };
-
     /// <summary>
     /// Interaction logic for WindowMedium.xaml
     /// </summary>

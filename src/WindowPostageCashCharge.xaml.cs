@@ -160,7 +160,7 @@ namespace Postbook
                         }
                         ReturnValue result =
                             Definitions.PostageCashChargeDB.AddNew(i);
-                        if (result == ReturnValue.OK)
+                        if (result == ReturnValue.NoError)
                         {
                             this.WindowMode = WindowPostageCashChargeMode.Edit;
                             this.dataGrid1_Init(
@@ -214,7 +214,7 @@ namespace Postbook
                         }
                         ReturnValue result2 =
                             Definitions.PostageCashChargeDB.Update(j);
-                        if (result2 == ReturnValue.OK)
+                        if (result2 == ReturnValue.NoError)
                         {
                             this.dataGrid1_Init(j.PostageCashChargeID);
                         }
@@ -257,7 +257,7 @@ namespace Postbook
                     Definitions.PostageCashChargeDB.Delete(
                     (Definitions.PostageCashChargeItem)
                     this.dataGrid1.SelectedItem);
-                if (result == ReturnValue.OK)
+                if (result == ReturnValue.NoError)
                 {
                     if (Definitions.PostageCashChargeDB.GetItemsCount() == 0)
                     {

@@ -146,7 +146,7 @@ namespace Postbook
 
 					// Eintrag schreiben
 					returnValue = MailNoteDB.AddNew(mailNoteItem);
-					if (returnValue == ReturnValue.NoErrors)
+					if (returnValue == ReturnValue.NoError)
 					{
 						this.WindowMode = WindowMailNoteMode.Edit;					
 						this.dataGrid1_Init((int)MailNoteDB.GetLatestMailNoteID());
@@ -173,14 +173,14 @@ namespace Postbook
 					// Eintrag updaten
 					mailNoteItem.TimeStamp = DateTime.Now;
 					returnValue = MailNoteDB.Update(mailNoteItem);
-					if (returnValue == ReturnValue.NoErrors)
+					if (returnValue == ReturnValue.NoError)
 					{
 						this.dataGrid1_Init(mailNoteItem.MailNoteID);
 					}
 				}
 			}
 
-			if (returnValue.HasValue && returnValue != ReturnValue.NoErrors)
+			if (returnValue.HasValue && returnValue != ReturnValue.NoError)
 			{
 				message = Postbook.Properties.Resources.ResourceManager.GetString("Message" + Convert.ToString(returnValue));
 				if (string.IsNullOrEmpty(message)) message = Postbook.Properties.Resources.MessageUnexpectedError;
@@ -210,7 +210,7 @@ namespace Postbook
 			{
 				// Eintrag löschen
 				returnValue = MailNoteDB.Delete((MailNoteItem)this.dataGrid1.SelectedItem);
-				if (returnValue == ReturnValue.NoErrors)
+				if (returnValue == ReturnValue.NoError)
 				{
 					// Anzeige aktualisieren
 					if (MailNoteDB.GetItemsCount(this.MailID) == 0)
@@ -228,7 +228,7 @@ namespace Postbook
 			}
 
 			// Fehlermeldung
-			if (returnValue.HasValue && returnValue != ReturnValue.NoErrors)
+			if (returnValue.HasValue && returnValue != ReturnValue.NoError)
 			{
 				message = Postbook.Properties.Resources.ResourceManager.GetString("Message" + Convert.ToString(returnValue));
 				if (string.IsNullOrEmpty(message)) message = Postbook.Properties.Resources.MessageUnexpectedError;

@@ -126,7 +126,7 @@ namespace Postbook
                     return;
                 }
                 ReturnValue result = PresetSubjectDB.AddNew(Item);
-                if (result == ReturnValue.OK)
+                if (result == ReturnValue.NoError)
                 {
                     WindowMode = WindowPresetSubjectMode.Edit;
                     dataGrid1_Init(PresetSubjectDB.GetLatestPresetSubjectID());
@@ -155,7 +155,7 @@ namespace Postbook
                         return;
                     }
                     ReturnValue result = PresetSubjectDB.Update(Item);
-                    if (result == ReturnValue.OK)
+                    if (result == ReturnValue.NoError)
                         dataGrid1_Init(Item.PresetSubjectID);
                     else
                     {
@@ -190,7 +190,7 @@ namespace Postbook
                 MessageBoxResult.Yes) return;
 
             ReturnValue result = PresetSubjectDB.Delete((PresetSubjectItem) dataGrid1.SelectedItem);
-            if (result == ReturnValue.OK)
+            if (result == ReturnValue.NoError)
             {
                 if (PresetSubjectDB.GetItemsCount(BoxFilter_txtQuery.Text, false) == 0)
                     WindowMode = WindowPresetSubjectMode.Add;

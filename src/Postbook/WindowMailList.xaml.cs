@@ -203,7 +203,7 @@ namespace Postbook
 
                     foreach (var item in items)
                     {
-                        if (AddressDB.AddNew(item) != DataResult.Success)
+                        if (AddressDB.AddNew(item) != ReturnValue.NoError)
                         {
                             throw new Exception();
                         }
@@ -310,14 +310,14 @@ namespace Postbook
                     {
                         case DatabaseType.MSAccess:
                             file = Path.GetFileNameWithoutExtension(Common.GetMSJetDatabasePath()) + ".backup_" + DateTime.Now.ToString("yyyy_MM_dd_HHmmss") + ".mdb";
-                            if (Common.MSJetBackupDatabase(null, file) != DataResult.Success)
+                            if (Common.MSJetBackupDatabase(null, file) != ReturnValue.NoError)
                             {
                                 throw new Exception();
                             }
                             break;
                         case DatabaseType.MSSqlServer:
                             file = Common.GetMSSqlServerDatabaseName() + "_backup_" + DateTime.Now.ToString("yyyy_MM_dd_HHmmss") + ".bak";
-                            if (Common.MSSqlServerBackupDatabase(file, "Datenbank-Sicherung Postbuch vor Datenbank-Update") != DataResult.Success)
+                            if (Common.MSSqlServerBackupDatabase(file, "Datenbank-Sicherung Postbuch vor Datenbank-Update") != ReturnValue.NoError)
                             {
                                 throw new Exception();
                             }
@@ -369,13 +369,13 @@ namespace Postbook
                         switch (LocalConfiguration.DatabaseType)
                         {
                             case DatabaseType.MSAccess:
-                                if (Common.MSJetExecuteScript(dialog.FileName) != DataResult.Success)
+                                if (Common.MSJetExecuteScript(dialog.FileName) != ReturnValue.NoError)
                                 {
                                     throw new Exception();
                                 }
                                 break;
                             case DatabaseType.MSSqlServer:
-                                if (Common.MSSqlServerExecuteScript(dialog.FileName) != DataResult.Success)
+                                if (Common.MSSqlServerExecuteScript(dialog.FileName) != ReturnValue.NoError)
                                 {
                                     throw new Exception();
                                 }

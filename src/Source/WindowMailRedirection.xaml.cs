@@ -364,7 +364,7 @@ namespace Postbook
 
                     mailRedirectionItem.TimeStamp = DateTime.Now;
 
-                    if (MailRedirectionDB.AddNew(mailRedirectionItem) != DBOperationError.NoError)
+                    if (MailRedirectionDB.AddNew(mailRedirectionItem) != ReturnValue.NoError)
                     {
                         throw new Exception();
                     }
@@ -374,7 +374,7 @@ namespace Postbook
                 mailItem.RedirectionDate = DateTime.Now;
                 mailItem.TimeStamp = DateTime.Now;
 
-                if (MailDB.Update(mailItem) != DBOperationError.NoError)
+                if (MailDB.Update(mailItem) != ReturnValue.NoError)
                 {
                     throw new Exception();
                 }

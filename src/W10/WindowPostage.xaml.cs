@@ -131,7 +131,7 @@ namespace Postbook {
 
 					// PortoItem hinzufügen
 					ReturnValue addResult = PostageDB.AddNew(postageItem);
-					if(addResult == ReturnValue.Success) {
+					if(addResult == ReturnValue.NoError) {
 						WindowMode = WindowPostageMode.Edit;
 						dataGrid1_Init(PostageDB.GetLatestPostageID());
 					}
@@ -164,7 +164,7 @@ namespace Postbook {
 
 					// PortoItem bearbeiten
 					ReturnValue editResult = PostageDB.Update(postageItem);
-					if(editResult == ReturnValue.Success) {
+					if(editResult == ReturnValue.NoError) {
 						dataGrid1_Init(postageItem.PostageID);
 					}
 					else {     // Fehler beim Bearbeiten
@@ -198,7 +198,7 @@ namespace Postbook {
 			if(TaskDialog.ShowQuestion(Properties.Resources.MessageText028, string.Empty, MessageBoxResult.No) == MessageBoxResult.Yes) {
 
 				ReturnValue removeResult = PostageDB.Delete((PostageItem)dataGrid1.SelectedItem);
-				if(removeResult == ReturnValue.Success) {
+				if(removeResult == ReturnValue.NoError) {
 					if(PostageDB.GetItemsCount() == 0) {
 						WindowMode = WindowPostageMode.Add;
 					}

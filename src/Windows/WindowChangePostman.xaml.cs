@@ -124,7 +124,7 @@ namespace Postbook
 
           mailItem.TimeStamp = DateTime.Now;
           
-          if(MailDB.Update(mailItem) != ReturnValue.STAT_OK)
+          if(MailDB.Update(mailItem) != ReturnValue.NoError)
             throw new Exception();
         }
         

@@ -190,7 +190,7 @@ namespace Postbook
 
         var retVal = DepartmentDB.AddNew(item);
           
-        if(retVal == ReturnValue.STAT_OK)
+        if(retVal == ReturnValue.NoError)
         {
           WindowMode = WindowDepartmentMode.Edit;
           
@@ -230,7 +230,7 @@ namespace Postbook
         
         var retVal = DepartmentDB.Update(item);
           
-        if(retVal == ReturnValue.STAT_OK)
+        if(retVal == ReturnValue.NoError)
         {
           dataGrid1_Init(item.DepartmentID);
         }
@@ -280,7 +280,7 @@ namespace Postbook
       
       var retVal = DepartmentDB.Delete((DepartmentItem)dataGrid1.SelectedItem);
           
-      if(retVal == ReturnValue.STAT_OK)
+      if(retVal == ReturnValue.NoError)
       {
         if(DepartmentDB.GetItemsCount() == 0)
         {

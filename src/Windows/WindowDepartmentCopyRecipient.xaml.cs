@@ -101,14 +101,14 @@ namespace Postbook
     {
       try
       {
-        if (DepartmentCopyRecipientDB.DeleteAllCopyRecipientItems(DepartmentItem.DepartmentID) != ReturnValue.STAT_OK)
+        if (DepartmentCopyRecipientDB.DeleteAllCopyRecipientItems(DepartmentItem.DepartmentID) != ReturnValue.NoError)
         {
           throw new Exception();
         }
         
         foreach(PersonItem copyRecipient in clbCopyRecipient.SelectedItems)
         {
-          if(DepartmentCopyRecipientDB.AddNew(new DepartmentCopyRecipientItem {DepartmentID = DepartmentItem.DepartmentID, PersonID = copyRecipient.PersonID}) != ReturnValue.STAT_OK)
+          if(DepartmentCopyRecipientDB.AddNew(new DepartmentCopyRecipientItem {DepartmentID = DepartmentItem.DepartmentID, PersonID = copyRecipient.PersonID}) != ReturnValue.NoError)
           {
             throw new Exception();
           }

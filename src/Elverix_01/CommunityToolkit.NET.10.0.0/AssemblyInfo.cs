@@ -43,6 +43,10 @@ namespace Postbook {
         
         UndefinedError = -1,
         
+        NoRowsFound = 1,
+        
+        MoreThanOneSenderFound = 2,
+        
         UnexpectedError = 10800,
         
         UserLoginFailed = 10802,

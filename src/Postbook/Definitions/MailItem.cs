@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 
 
-using Postbook.Classes;
 using Postbook.Configuration;
 using Postbook.Data;
 

@@ -8,10 +8,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using Postbook.Configuration;
-using Postbook.Configuration.Postage;
-using Postbook.Defsdb;
 using Postbook.Definitions;
-using Postbook.Utils;
 
 namespace Postbook
 {

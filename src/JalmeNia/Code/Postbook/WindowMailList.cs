@@ -11,10 +11,7 @@ namespace Postbook
     using Microsoft.Win32;
     using Microsoft.Maps.MapControl.WPF;
     using Postbook.Configuration;
-    using Postbook.Database;
     using Postbook.Definitions;
-    using Postbook.Reporting;
-    using Postbook.Reporting.ReportDataFileTableAdapters;
     using ResourceDialog = Postbook.Properties.Resources;
 
     public partial class WindowMailList : Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector

@@ -1,15 +1,7 @@
 using Microsoft.Win32;
 using Postbook.Configuration;
-using Postbook.DataSetDataTableAdapters;
 using Postbook.Definitions;
-using Postbook.Import;
-using Postbook.Mapping;
-using Postbook.Placeholders;
-using Postbook.Print;
 using Postbook.Properties;
-using Postbook.Report;
-using Postbook.Scanner;
-using Service;
 using System;
 using System.Data.SqlClient;
 using System.Linq;

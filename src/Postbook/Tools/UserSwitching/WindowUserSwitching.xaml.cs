@@ -89,13 +89,13 @@ namespace Postbook
         {
             try
             {
-                if ((Postbook.Properties.Errors)Postbook.Definitions.UserSwitchingDB.DeleteAllUserAgencyItems(this.PersonItem.PersonID) != Properties.Errors.Success)
+                if ((ReturnValue)Postbook.Definitions.UserSwitchingDB.DeleteAllUserAgencyItems(this.PersonItem.PersonID) != ReturnValue.NoError)
                     throw new Exception();
 
                 foreach (PersonItem personItem in this.clbUserAgency.SelectedItems)
                 {
                     // save new line
-                    if ((Postbook.Properties.Errors)UserSwitchingDB.AddNew(new UserSwitchingItem { PersonID = personItem.PersonID, AgentPersonID = this.PersonItem.PersonID }) != Properties.Errors.Success)
+                    if ((ReturnValue)UserSwitchingDB.AddNew(new UserSwitchingItem { PersonID = personItem.PersonID, AgentPersonID = this.PersonItem.PersonID }) != ReturnValue.NoError)
                         throw new Exception();
                 }
                 if (this.PersonItem.PersonID == Configuration.UserConfiguration.PersonID)

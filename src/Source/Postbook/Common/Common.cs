@@ -29,13 +29,6 @@ using Postbook.Properties;
 namespace Postbook
 {
     #region Enumerations
-    public enum ReturnValue : short
-    {
-        NoError,
-        NoRowsFound,
-        UndefinedError,
-        MoreThanOneSenderFound
-    }
     #endregion
 
     #region Structures
