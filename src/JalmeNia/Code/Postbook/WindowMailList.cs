@@ -14,7 +14,7 @@ namespace Postbook
     using Postbook.Definitions;
     using ResourceDialog = Postbook.Properties.Resources;
 
-    public partial class WindowMailList : Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class WindowMailList : Window, System.Windows.Markup.IComponentConnector
     {
         public void BoxFilter_cboCategory_Init()
         {
