@@ -102,10 +102,10 @@ namespace Postbook
 
                     //Define report parameters
                     double PostageCashBefore = PostageCashChargeDB.GetSumPostageCashCharge(null, this.dpDateFrom.SelectedDate.Value.AddDays(-1));
-                    double PostageBefore = MailDB.GetSumPostage(null, this.dpDateFrom.SelectedDate.Value.AddDays(-1), MailDB.ListStatus.Sent);
+                    double PostageBefore = MailDB.GetSumPostage(null, this.dpDateFrom.SelectedDate.Value.AddDays(-1), MailDB.ListStatus.OnlineAndArchivedItems);
                     
                     double PostageCashCharge = PostageCashChargeDB.GetSumPostageCashCharge(this.dpDateFrom.SelectedDate, this.dpDateTo.SelectedDate);
-                    double Postage = MailDB.GetSumPostage(this.dpDateFrom.SelectedDate, this.dpDateTo.SelectedDate, MailDB.ListStatus.Sent);
+                    double Postage = MailDB.GetSumPostage(this.dpDateFrom.SelectedDate, this.dpDateTo.SelectedDate, MailDB.ListStatus.OnlineAndArchivedItems);
 
                     ReportParameter pDateFromString = new ReportParameter("DateFromString", this.dpDateFrom.SelectedDate.Value.ToShortDateString());
                     ReportParameter pDateToString = new ReportParameter("DateToString", this.dpDateTo.SelectedDate.Value.ToShortDateString());

@@ -1237,7 +1237,7 @@ namespace Postbook
             try
             {
                 // Lade Datengitter mit Adressdaten.
-                dataGrid1.ItemsSource = AddressDB.GetItems(BoxFilter_txtQuery.Text, false);
+                dataGrid1.ItemsSource = AddressDB.GetItems(BoxFilter_txtQuery.Text, false, GlobalConfiguration.ItemsMax);
 
                 // Setze Datengitter auf Eintrag.
                 if (SelectedValue.HasValue)

@@ -74,7 +74,7 @@ namespace Postbook
 				_cbi_NoSelection.Content = Postbook.Properties.Resources.TextNoSelection;
 				_cbi_NoSelection.Tag = string.Empty;
 				cboFontName.Items.Add(_cbi_NoSelection);
-				foreach (FontFamily _font in FontFamily.Families)
+				foreach (System.Drawing.FontFamily _font in System.Drawing.FontFamily.Families)
 				{
 					if (_font.IsStyleAvailable(System.Drawing.FontStyle.Regular) == true)
 					{

@@ -2453,7 +2453,7 @@ namespace Postbook.Configuration
                     throw new Exception();
                 }
 
-                if (LicenseLevel == LicenseLevel.None)
+                if (LicenseLevel == LicenseLevel.Undefined)
                 {
                     throw new Exception();
                 }

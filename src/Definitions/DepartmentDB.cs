@@ -172,7 +172,7 @@ namespace Postbook.Definitions
 			}
 		}
 
-		public static List<IBasicItem> GetItems(bool? Hidden)
+		public static List<IBasicItem> GetItems(bool? Hidden = null)
 		{
 			List<IBasicItem> items = new List<IBasicItem>();
 
@@ -211,7 +211,7 @@ namespace Postbook.Definitions
 			return items;
 		}
 
-		public static Int32 GetItemsCount(bool? Hidden)
+		public static Int32 GetItemsCount(bool? Hidden = null)
 		{
 			Int32 items = -1;
 

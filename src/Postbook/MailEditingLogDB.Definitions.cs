@@ -737,7 +737,7 @@ namespace Postbook.Definitions
                 if (this.mailID == 0 ||
                     this.inboxSentID == 0 ||
                     (this.mode != Mode.Inbox && this.mode != Mode.Sent) ||
-                    (this.internal_ != Internal.Normal && this.internal_ != Internal.Internal) ||
+                    (this.internal_ != Internal.External && this.internal_ != Internal.Internal) ||
                     (GlobalConfiguration.EnforceMedium && !this.mediumID.HasValue) ||
                     !this.entryDate.HasValue ||
                     string.IsNullOrEmpty(lastName) ||

@@ -284,7 +284,7 @@ namespace Postbook
                                 break;
                         }
                     }
-                    if (TaskDialog.ShowInformation(firstRunSetupMessageText, string.Empty, showOkCancelButton: true) == MessageBoxResult.OK)
+                    if (TaskDialog.ShowInformation(firstRunSetupMessageText, string.Empty, cancelButton: true) == MessageBoxResult.OK)
                     {
                         GlobalConfiguration.FirstYear = DateTime.Now.Year;
                         GlobalConfiguration.ReferToPerson = (bool)referToPerson;

@@ -148,18 +148,18 @@ namespace Postbook
         {
             try
             {
-                if (PersonCopyRecipientDB.DeleteAllCopyRecipientItems(this.PersonItem.PersonID) != Database.SQLResult.Success)
+                if (PersonCopyRecipientDB.DeleteAllCopyRecipientItems(this.PersonItem.PersonID) != ReturnValue.NoError)
                 {
                     throw new System.Exception();
                 }
                 foreach (PersonItem personItem in this.clbCopyRecipient.SelectedItems)
                 {
-                    Database.SQLResult sQLResult = PersonCopyRecipientDB.AddNew(new PersonCopyRecipientItem
+                    ReturnValue sQLResult = PersonCopyRecipientDB.AddNew(new PersonCopyRecipientItem
                     {
                         PersonID1 = this.PersonItem.PersonID,
                         PersonID2 = personItem.PersonID
                     });
-                    if (sQLResult != Database.SQLResult.Success)
+                    if (sQLResult != ReturnValue.NoError)
                     {
                         throw new Exception();
                     }

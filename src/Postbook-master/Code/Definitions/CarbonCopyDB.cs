@@ -371,7 +371,7 @@ namespace Postbook.Definitions
 				}
 				
 				Item.TimeStamp = DateTime.Now;
-				Item.StatusID = Convert.ToInt16(Postbook.Definitions.Status.Archived);
+				Item.StatusID = Convert.ToInt16(Postbook.Status.Archived);
 				return Postbook.Definitions.CarbonCopyDB.Update(Item);
 			}
 			catch
@@ -391,7 +391,7 @@ namespace Postbook.Definitions
 				}
 				
 				Item.TimeStamp = DateTime.Now;
-				Item.StatusID = Convert.ToInt16(Postbook.Definitions.Status.Deleted);
+				Item.StatusID = Convert.ToInt16(Postbook.Status.Deleted);
 				return Postbook.Definitions.CarbonCopyDB.Update(Item);
 			}
 			catch

@@ -29,13 +29,13 @@ namespace Postbook.Definitions {
           ", @PARAM03" +
           ")";
         if (Item.EntryDate.HasValue)
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Date, parameterValue: Item.EntryDate.Value.Date));
+          Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Date, Item.EntryDate.Value.Date));
         else
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Date, parameterValue: null));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: System.Data.DbType.Double, parameterValue: Item.Amount));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM03", parameterType: System.Data.DbType.String, parameterValue: Item.Remarks));
+          Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Date, null));
+        Parameters.Add(new CommandParameter("@PARAM02", System.Data.DbType.Double, Item.Amount));
+        Parameters.Add(new CommandParameter("@PARAM03", System.Data.DbType.String, Item.Remarks));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -53,9 +53,9 @@ namespace Postbook.Definitions {
         List<CommandParameter> parameters = new List<CommandParameter>();
 
         string sqlString = "SELECT * FROM T_POSTAGE_CASH_CHARGE WHERE POSTAGE_CASH_CHARGEID = @PARAM01";
-        parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int32, parameterValue: PostageCashChargeID));
+        parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, PostageCashChargeID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(commandText: sqlString, commandParameters: parameters);
+        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters);
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();
@@ -100,14 +100,14 @@ namespace Postbook.Definitions {
           ", REMARKS = @PARAM03" +
           " WHERE POSTAGE_CASH_CHARGEID = @PARAM04";
         if (Item.EntryDate.HasValue)
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Date, parameterValue: Item.EntryDate.Value.Date));
+          Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Date, Item.EntryDate.Value.Date));
         else
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Date, parameterValue: null));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: System.Data.DbType.Double, parameterValue: Item.Amount));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM03", parameterType: System.Data.DbType.String, parameterValue: Item.Remarks));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM04", parameterType: System.Data.DbType.Int32, parameterValue: Item.PostageCashChargeID));
+          Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Date, null));
+        Parameters.Add(new CommandParameter("@PARAM02", System.Data.DbType.Double, Item.Amount));
+        Parameters.Add(new CommandParameter("@PARAM03", System.Data.DbType.String, Item.Remarks));
+        Parameters.Add(new CommandParameter("@PARAM04", System.Data.DbType.Int32, Item.PostageCashChargeID));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -124,9 +124,9 @@ namespace Postbook.Definitions {
         List<CommandParameter> Parameters = new List<CommandParameter>();
 
         string sqlString = "DELETE FROM T_POSTAGE_CASH_CHARGE WHERE POSTAGE_CASH_CHARGEID = @PARAM01";
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int32, parameterValue: Item.PostageCashChargeID));
+        Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, Item.PostageCashChargeID));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -168,7 +168,7 @@ namespace Postbook.Definitions {
       try {
         string sqlString = "SELECT COUNT(1) AS ANZAHL FROM T_POSTAGE_CASH_CHARGE";
 
-        Count = Convert.ToInt32(SqlManager.GetScalarCommandResult(commandText: sqlString));
+        Count = Convert.ToInt32(SqlManager.GetScalarCommandResult(sqlString));
       }
       catch {
       }
@@ -182,7 +182,7 @@ namespace Postbook.Definitions {
       try {
         string sqlString = "SELECT SUM(AMOUNT) AS SUMME FROM T_POSTAGE_CASH_CHARGE";
 
-        Amount = Convert.ToDouble(SqlManager.GetScalarCommandResult(commandText: sqlString));
+        Amount = Convert.ToDouble(SqlManager.GetScalarCommandResult(sqlString));
       }
       catch {
       }
@@ -203,13 +203,13 @@ namespace Postbook.Definitions {
           switch (LocalConfiguration.DatabaseType) {
             case DatabaseType.MSAccess:
               sqlString += " AND (ENTRYDATE >= @PARAM01)";
-              Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: DbType.Date, parameterValue: DateFrom));
+              Parameters.Add(new CommandParameter("@PARAM01", DbType.Date, DateFrom));
               break;
             case DatabaseType.MSSqlServer:
               string strDateFrom;
               strDateFrom = DateFrom.Value.Month.ToString() + "/" + DateFrom.Value.Day.ToString() + "/" + DateFrom.Value.Year.ToString();
               sqlString += " AND (DATEDIFF(day, CONVERT(datetime, @PARAM01, 101), ENTRYDATE) >= 0)";
-              Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: DbType.String, parameterValue: strDateFrom));
+              Parameters.Add(new CommandParameter("@PARAM01", DbType.String, strDateFrom));
               break;
           }
         }
@@ -217,18 +217,18 @@ namespace Postbook.Definitions {
           switch (LocalConfiguration.DatabaseType) {
             case DatabaseType.MSAccess:
               sqlString += " AND (ENTRYDATE <= @PARAM02)";
-              Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: DbType.Date, parameterValue: DateTo));
+              Parameters.Add(new CommandParameter("@PARAM02", DbType.Date, DateTo));
               break;
             case DatabaseType.MSSqlServer:
               string strDateTo;
               strDateTo = DateTo.Value.Month.ToString() + "/" + DateTo.Value.Day.ToString() + "/" + DateTo.Value.Year.ToString();
               sqlString += " AND (DATEDIFF(day, CONVERT(datetime, @PARAM02, 101), ENTRYDATE) <= 0)";
-              Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: DbType.String, parameterValue: strDateTo));
+              Parameters.Add(new CommandParameter("@PARAM02", DbType.String, strDateTo));
               break;
           }
         }
 
-        Amount = Convert.ToDouble(SqlManager.GetScalarCommandResult(commandText: sqlString, commandParameters: Parameters));
+        Amount = Convert.ToDouble(SqlManager.GetScalarCommandResult(sqlString, Parameters));
       }
       catch {
       }

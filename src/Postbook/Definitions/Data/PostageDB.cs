@@ -31,10 +31,10 @@ namespace Postbook.Definitions {
           "@PARAM01" +
           ", @PARAM02" +
           ")";
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.String, parameterValue: Item.Title));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: System.Data.DbType.Double, parameterValue: Item.Postage));
+        Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.String, Item.Title));
+        Parameters.Add(new CommandParameter("@PARAM02", System.Data.DbType.Double, Item.Postage));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -52,9 +52,9 @@ namespace Postbook.Definitions {
         List<CommandParameter> parameters = new List<CommandParameter>();
 
         string sqlString = "SELECT * FROM T_POSTAGE WHERE POSTAGEID = @PARAM01";
-        parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int32, parameterValue: PostageID));
+        parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, PostageID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(commandText: sqlString, commandParameters: parameters);
+        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters);
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();
@@ -93,11 +93,11 @@ namespace Postbook.Definitions {
           "TITLE = @PARAM01" +
           ", POSTAGE = @PARAM02" +
           " WHERE POSTAGEID = @PARAM03";
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.String, parameterValue: Item.Title));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: System.Data.DbType.Double, parameterValue: Item.Postage));
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM03", parameterType: System.Data.DbType.Int32, parameterValue: Item.PostageID));
+        Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.String, Item.Title));
+        Parameters.Add(new CommandParameter("@PARAM02", System.Data.DbType.Double, Item.Postage));
+        Parameters.Add(new CommandParameter("@PARAM03", System.Data.DbType.Int32, Item.PostageID));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -114,9 +114,9 @@ namespace Postbook.Definitions {
         List<CommandParameter> Parameters = new List<CommandParameter>();
 
         string sqlString = "DELETE FROM T_POSTAGE WHERE POSTAGEID = @PARAM01";
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int32, parameterValue: Item.PostageID));
+        Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, Item.PostageID));
 
-        if (SqlManager.GetNonQueryCommandResult(commandText: sqlString, commandParameters: Parameters) != 1)
+        if (SqlManager.GetNonQueryCommandResult(sqlString, Parameters) != 1)
           throw new Exception();
 
         return ReturnValue.NoError;
@@ -126,7 +126,7 @@ namespace Postbook.Definitions {
       }
     }
 
-    public static List<IBasicItem> GetItems(SortCriterion? SortCriterion, bool DescendOrder) {
+    public static List<IBasicItem> GetItems(SortCriterion? SortCriterion = null, bool DescendOrder = false) {
       List<IBasicItem> returnList = new List<IBasicItem>();
 
       try {
@@ -169,7 +169,7 @@ namespace Postbook.Definitions {
       try {
         string sqlString = "SELECT COUNT(1) AS ANZAHL FROM T_POSTAGE";
 
-        Count = Convert.ToInt32(SqlManager.GetScalarCommandResult(commandText: sqlString));
+        Count = Convert.ToInt32(SqlManager.GetScalarCommandResult(sqlString));
       }
       catch {
       }

@@ -50,10 +50,10 @@ namespace Postbook.Definitions {
           List<CommandParameter> Parameters = new List<CommandParameter>();
 
           string sqlString = "SELECT COUNT(1) AS ANZAHL FROM T_POSTAGE WHERE POSTAGEID <> @PARAM01 AND TITLE = @PARAM02";
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int32, parameterValue: postageID));
-          Parameters.Add(new CommandParameter(parameterName: "@PARAM02", parameterType: System.Data.DbType.String, parameterValue: title));
+          Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, postageID));
+          Parameters.Add(new CommandParameter("@PARAM02", System.Data.DbType.String, title));
 
-          if (Convert.ToInt32(SqlManager.GetScalarCommandResult(commandText: sqlString, commandParameters: Parameters)) > 0) {
+          if (Convert.ToInt32(SqlManager.GetScalarCommandResult(sqlString, Parameters)) > 0) {
             returnResult = ReturnValue.RecordNotUnique;
           }
         }

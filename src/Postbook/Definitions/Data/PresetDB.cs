@@ -14,9 +14,9 @@ namespace Postbook.Definitions {
         List<CommandParameter> Parameters = new List<CommandParameter>();
 
         string sqlString = "SELECT * FROM T_PRESET WHERE PRESETID = @PARAM01";
-        Parameters.Add(new CommandParameter(parameterName: "@PARAM01", parameterType: System.Data.DbType.Int16, parameterValue: PresetID));
+        Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int16, PresetID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(commandText: sqlString, commandParameters: Parameters);
+        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, Parameters);
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();

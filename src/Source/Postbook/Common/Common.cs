@@ -380,6 +380,20 @@ namespace Postbook
         }
 
         /// <summary>
+        /// Name der Spalte ohne Präfix des Datengitters (x:Name "dataGrid1_colMailID" ergibt "colMailID").
+        /// </summary>
+        /// <param name="Column">DataGridColumn</param>
+        /// <returns>string</returns>
+        public static string GetName(this DataGridColumn Column)
+        {
+            DataGrid dataGrid = (DataGrid)typeof(DataGridColumn).GetProperty("DataGridOwner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Column, null);
+            Window window = Window.GetWindow(dataGrid);
+            FieldInfo field = window.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(f => f.GetValue(window) == Column);
+
+            return field == null ? string.Empty : field.Name.Substring(field.Name.IndexOf('_') + 1);
+        }
+
+        /// <summary>
         /// GetColumnInfo
         /// </summary>
         /// <param name="DataGrid">DataGrid</param>
