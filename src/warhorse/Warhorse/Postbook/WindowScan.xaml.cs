@@ -11,6 +11,7 @@ using MB = System.Windows.MessageBox;
 using WIA;
 using Postbook.Configuration;
 using Postbook.Definitions;
+using Postbook.WIA;
 using Postbook.Properties;
 using System.Windows.Media.Imaging;
 
