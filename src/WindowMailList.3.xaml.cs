@@ -45,15 +45,15 @@ namespace Postbook
                 if (GlobalConfiguration.ReferToPerson)
                 {
                     if (BoxFilter_radUserMode1.IsChecked.Value)
-                        userMode = UserMode.Personal;
+                        userMode = UserMode.Postman;
                     else if (BoxFilter_radUserMode2.IsChecked.Value)
-                        userMode = UserMode.Deputy;
+                        userMode = UserMode.RecipientSender;
                     else if (BoxFilter_radUserMode3.IsChecked.Value)
-                        userMode = UserMode.Group;
+                        userMode = UserMode.CopyRecipient;
                     else if (BoxFilter_radUserMode4.IsChecked.Value)
-                        userMode = UserMode.Unassigned;
+                        userMode = UserMode.Redirector;
                     else if (BoxFilter_radUserMode5.IsChecked.Value)
-                        userMode = UserMode.All;
+                        userMode = UserMode.AdvancedView;
 
                     if (!userMode.HasValue)
                     {
@@ -69,9 +69,9 @@ namespace Postbook
 
                 Internal? isInternal = null;
                 if (BoxFilter_radInternal2.IsChecked.Value)
-                    isInternal = Internal.No;
+                    isInternal = Internal.External;
                 else if (BoxFilter_radInternal3.IsChecked.Value)
-                    isInternal = Internal.Yes;
+                    isInternal = Internal.Internal;
 
                 int? categoryID = null;
                 if (BoxFilter_cboCategory.SelectedValue.ToString() != string.Empty)
@@ -157,15 +157,15 @@ namespace Postbook
 
                 MailDB.SortCriterion? sortCriterion = null;
                 if (BoxFilter_radSort1.IsChecked.Value)
-                    sortCriterion = MailDB.SortCriterion.FriendlyID;
+                    sortCriterion = MailDB.SortCriterion.InboxSentID;
                 else if (BoxFilter_radSort2.IsChecked.Value)
-                    sortCriterion = MailDB.SortCriterion.EntryDate;
+                    sortCriterion = MailDB.SortCriterion.RecipientSender;
                 else if (BoxFilter_radSort3.IsChecked.Value)
-                    sortCriterion = MailDB.SortCriterion.LastName;
+                    sortCriterion = MailDB.SortCriterion.EntryDate;
                 else if (BoxFilter_radSort4.IsChecked.Value)
-                    sortCriterion = MailDB.SortCriterion.Subject;
+                    sortCriterion = MailDB.SortCriterion.LastName;
                 else if (BoxFilter_radSort5.IsChecked.Value)
-                    sortCriterion = MailDB.SortCriterion.InternalDate;
+                    sortCriterion = MailDB.SortCriterion.ResubmissionDate;
 
                 GetItems3ColumnInfo columnInfo = new GetItems3ColumnInfo();
                 columnInfo.DOCUMENTS_COUNT = dataGrid1_colDocuments.Visibility == Visibility.Visible;
@@ -372,7 +372,7 @@ namespace Postbook
                     UserMode? allUsersMode = null;
                     if (GlobalConfiguration.ReferToPerson)
                     {
-                        allUsersMode = UserMode.All;
+                        allUsersMode = UserMode.AdvancedView;
                     }
                     double sumAllPostage = MailDB.GetSumPostage(
                         allUsersMode, agencyPersonID, null, null, null, string.Empty, string.Empty, false, null,

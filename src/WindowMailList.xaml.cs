@@ -9,16 +9,6 @@ using Postbook.Configuration;
 
 namespace Postbook {
     public partial class WindowMailList : Window {
-        #region serializable class
-        [Serializable()]
-        public class ColumnInfo {
-            public bool Visible;
-            public double Width;
-            public string ColumnsFilter;
-            public string ColumnsSort;
-            public string ColumnsTag;
-        }
-        #endregion
         #region private fields
         private WindowMailListMode windowMode;
         private bool hideMessageOnClosing = false;

@@ -591,7 +591,7 @@ namespace Postbook {
                                     Item.PropertyText04 = Row[31];
 
                                     // Importierte Zeile in Zwischenspeicher kopieren
-                                    if (Item.ValidationResult == AddressDB.ValidationResult.Valid) {
+                                    if (Item.ValidationResult == ReturnValue.NoError) {
                                         AddressList.Add(Item);
                                     } else {
                                         throw new Exception();
@@ -608,7 +608,7 @@ namespace Postbook {
 
                         // Zwischenspeicher in AdressDB einfügen
                         foreach (AddressItem Item in AddressList) {
-                            if (AddressDB.AddNew(Item) != AddressDB.Result.Success) {
+                            if (AddressDB.AddNew(Item) != ReturnValue.NoError) {
                                 throw new Exception();
                             }
                         }

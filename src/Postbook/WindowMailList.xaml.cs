@@ -188,7 +188,7 @@ namespace Postbook
                                 item.PropertyText02 = fields[29];
                                 item.PropertyText03 = fields[30];
                                 item.PropertyText04 = fields[31];
-                                if (item.ValidationResult == ValidationResult.Clean)
+                                if (item.ValidationResult == ReturnValue.NoError)
                                 {
                                     items.Add(item);
                                 }

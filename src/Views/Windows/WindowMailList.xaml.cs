@@ -96,23 +96,23 @@ namespace Postbook
                     {
                         if (BoxFilter_radUserMode1.IsChecked.Value)
                         {
-                            _userMode = Definitions.UserMode.Agency;
+                            _userMode = Definitions.UserMode.Postman;
                         }
                         else if (BoxFilter_radUserMode2.IsChecked.Value)
                         {
-                            _userMode = Definitions.UserMode.Initiator;
+                            _userMode = Definitions.UserMode.RecipientSender;
                         }
                         else if (BoxFilter_radUserMode3.IsChecked.Value)
                         {
-                            _userMode = Definitions.UserMode.Recipient;
+                            _userMode = Definitions.UserMode.CopyRecipient;
                         }
                         else if (BoxFilter_radUserMode4.IsChecked.Value)
                         {
-                            _userMode = Definitions.UserMode.TheChosenOne;
+                            _userMode = Definitions.UserMode.Redirector;
                         }
                         else if (BoxFilter_radUserMode5.IsChecked.Value)
                         {
-                            _userMode = Definitions.UserMode.Everyone;
+                            _userMode = Definitions.UserMode.AdvancedView;
                         }
 
                         if (_userMode == null)
@@ -132,11 +132,11 @@ namespace Postbook
 
                     if (BoxFilter_radInternal2.IsChecked.Value)
                     {
-                        _internal = Definitions.Internal.Interior;
+                        _internal = Definitions.Internal.External;
                     }
                     else if (BoxFilter_radInternal3.IsChecked.Value)
                     {
-                        _internal = Definitions.Internal.Exterior;
+                        _internal = Definitions.Internal.Internal;
                     }
 
                     Int32? _categoryID = null;
@@ -242,23 +242,23 @@ namespace Postbook
 
                     if (BoxFilter_radSort1.IsChecked.Value)
                     {
-                        _sort = Definitions.MailDB.SortCriterion.ByEntryDate;
+                        _sort = Definitions.MailDB.SortCriterion.InboxSentID;
                     }
                     else if (BoxFilter_radSort2.IsChecked.Value)
                     {
-                        _sort = Definitions.MailDB.SortCriterion.ByInternalDate;
+                        _sort = Definitions.MailDB.SortCriterion.RecipientSender;
                     }
                     else if (BoxFilter_radSort3.IsChecked.Value)
                     {
-                        _sort = Definitions.MailDB.SortCriterion.ByResubmissionDate;
+                        _sort = Definitions.MailDB.SortCriterion.EntryDate;
                     }
                     else if (BoxFilter_radSort4.IsChecked.Value)
                     {
-                        _sort = Definitions.MailDB.SortCriterion.ByFriendlyID;
+                        _sort = Definitions.MailDB.SortCriterion.LastName;
                     }
                     else if (BoxFilter_radSort5.IsChecked.Value)
                     {
-                        _sort = Definitions.MailDB.SortCriterion.BySubject;
+                        _sort = Definitions.MailDB.SortCriterion.ResubmissionDate;
                     }
 
                     // Posteingangsbuch, Postausgangsbuch

@@ -30,7 +30,7 @@ namespace Postbook
             {
                 ComboBoxItem i = new ComboBoxItem();
                 i.Content = item.DisplayString;
-                i.Tag = item.CategoryID;
+                i.Tag = item.ID;
                 BoxFilter_cboCategory.Items.Add(i);
             }
 
@@ -52,7 +52,7 @@ namespace Postbook
             {
                 ComboBoxItem i = new ComboBoxItem();
                 i.Content = item.DisplayString;
-                i.Tag = item.MediumID;
+                i.Tag = item.ID;
                 BoxFilter_cboMedium.Items.Add(i);
             }
 

@@ -37,6 +37,13 @@ namespace Postbook
         public string Name;
         public int DisplayIndex;
         public bool Visible;
+
+        public ColumnInfo(string Name, int DisplayIndex, bool Visible)
+        {
+            this.Name = Name;
+            this.DisplayIndex = DisplayIndex;
+            this.Visible = Visible;
+        }
     }
 
     #endregion
