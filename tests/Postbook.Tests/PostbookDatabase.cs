@@ -18,7 +18,7 @@ namespace Postbook.Tests
 
         public string IniFile => Path.Combine(Folder, "postbook.ini");
 
-        public static string Shipped(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Defaults", name);
+        public static string Shipped(string name) => Path.Combine(Path.GetDirectoryName(typeof(PostbookDatabase).Assembly.Location), "Defaults", name);
 
         public PostbookDatabase()
         {
