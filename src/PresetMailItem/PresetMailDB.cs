@@ -583,7 +583,7 @@ namespace Postbook.Definitions
                         string commandParameterValue01 = DateTime.Now.AddMonths(-Configuration.GlobalConfiguration.MonthsAutoDeletingPresetMail).Month.ToString() + "/" +
                             DateTime.Now.AddMonths(-Configuration.GlobalConfiguration.MonthsAutoDeletingPresetMail).Day.ToString() + "/" +
                             DateTime.Now.AddMonths(-Configuration.GlobalConfiguration.MonthsAutoDeletingPresetMail).Year.ToString();
-                        commandText += " WHERE (DATEDIFF(day, CONVERT(datetime, @PARAM01, 101), ENTRYDATE) < 0)";
+                        commandText += " WHERE (DATEDIFF(day, CONVERT(datetime, @PARAM01, 101), TIME_STAMP) < 0)";
                         commandParameters.Add(new CommandParameter("@PARAM01", DbType.String, commandParameterValue01));
                         break;
                 }
