@@ -174,6 +174,7 @@ namespace SqlServer
             {
                 row["DataType"] = GetFieldType((int)row["ColumnOrdinal"]);
                 row["IsKey"] = row["IsUnique"] = false;
+                row["AllowDBNull"] = true; // SQLite takes NOT NULL from the base column even behind a LEFT JOIN of a view
             }
             return table;
         }
