@@ -6,6 +6,7 @@ using Postbook.Configuration;
 using Postbook.Data;
 using Postbook.Definitions;
 using Xunit;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
@@ -15,7 +16,6 @@ namespace Postbook.Tests
     [Collection("Postbook")]
     public class AddressTests
     {
-        static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         // what WindowAddress.btnApply_Click (Add) fills in and then reads back as AddressDB.GetLatestAddressID()
         static AddressItem AddAddress(string lastName, Internal kind = Internal.External, string firstName = "Erika", string postalCode = "10115", string city = "Berlin")

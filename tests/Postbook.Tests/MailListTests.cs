@@ -6,6 +6,7 @@ using Postbook.Configuration;
 using Postbook.Definitions;
 using Xunit;
 using static Postbook.Tests.MailTests;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
@@ -30,7 +31,7 @@ namespace Postbook.Tests
         [Fact]
         public void FilterByModeAndSearchPhrase()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int inbox = Add(NewMail(Mode.Inbox, Internal.External, "Meier", "Rechnung " + tag));
             int sent = Add(NewMail(Mode.Sent, Internal.External, "Meier", "Mahnung " + tag));
             var remark = NewMail(Mode.Inbox, Internal.External, "Krause", "Brief");
@@ -45,7 +46,7 @@ namespace Postbook.Tests
         [Fact]
         public void FilterByFriendlyID()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             var first = MailDB.Open(Add(NewMail(Mode.Inbox, Internal.External, tag, "Nummer")));
             Add(NewMail(Mode.Inbox, Internal.External, tag, "Nummer"));
             // the window takes the prefix "E" off the entered "E000123" and passes "000123"; a beginning finds all numbers that start with it
@@ -58,7 +59,7 @@ namespace Postbook.Tests
         [Fact]
         public void FilterByEntryDateRangeAndResubmission()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             DateTime day = new DateTime(2005, 3, 10);
             int before = Add(NewMail(Mode.Inbox, Internal.External, tag, "Datum", day.AddDays(-1)));
             var onDay = NewMail(Mode.Inbox, Internal.External, tag, "Datum", day);
@@ -78,7 +79,7 @@ namespace Postbook.Tests
         [Fact]
         public void FilterByInternalCategoryPriorityAndProperties()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             var category = new CategoryItem { Title = "Kategorie " + tag, CategoryCode = tag, Priority = 1 };
             Assert.Equal(ReturnValue.NoError, CategoryDB.AddNew(category));
             int categoryID = CategoryDB.GetLatestCategoryID();
@@ -100,7 +101,7 @@ namespace Postbook.Tests
         [Fact]
         public void FilterByUserModeOfPerson()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int postman = NewPerson("Modus1" + tag), recipient = NewPerson("Modus2" + tag), copy = NewPerson("Modus3" + tag), redirector = NewPerson("Modus4" + tag);
             var mail = NewMail(Mode.Inbox, Internal.External, tag, "Modus");
             mail.PersonID1 = postman;
@@ -122,7 +123,7 @@ namespace Postbook.Tests
         [Fact]
         public void ListStatusSortAndItemsMax()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int b = Add(NewMail(Mode.Inbox, Internal.External, "B" + tag, "Liste"));
             int c = Add(NewMail(Mode.Inbox, Internal.External, "C" + tag, "Liste"));
             int a = Add(NewMail(Mode.Inbox, Internal.External, "A" + tag, "Liste"));
@@ -142,7 +143,7 @@ namespace Postbook.Tests
         [Fact]
         public void PrintListHasTheItemsOfTheList()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int first = Add(NewMail(Mode.Sent, Internal.External, tag, "Druck"));
             int second = Add(NewMail(Mode.Sent, Internal.External, tag, "Druck"));
             // mnuFilePrintExport_Executed: MailDB.GetItems2 with the list's filter

@@ -5,6 +5,7 @@ using Postbook.Configuration;
 using Postbook.Definitions;
 using Xunit;
 using static Postbook.Tests.PersonTests;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
@@ -14,13 +15,10 @@ namespace Postbook.Tests
         // WindowMailItem.btnApply (Add, inbox, external): Add_MailItem fills a MailItem, MailDB.AddNew, then MailDB.GetLatestMailID.
         static MailItem AddMail(int? recipientID = null)
         {
-            var item = new MailItem
-            {
-                Mode = Mode.Inbox, Internal = Internal.External, EntryDate = DateTime.Today, Salutation = string.Empty, LastName = Unique("Absender "), Subject = "Anfrage",
-                PersonID1 = GlobalConfiguration.ReferToPerson ? UserConfiguration.AgencyPersonID : (int?)null, PersonID2 = recipientID, StatusID = (short)Status.Online
-            };
-            Assert.Equal(ReturnValue.NoError, MailDB.AddNew(item));
-            return MailDB.Open(MailDB.GetLatestMailID(MailDB.ListStatus.OnlineItems));
+            var item = MailTests.NewMail(Mode.Inbox, Internal.External, Unique("Absender "), "Anfrage");
+            item.PersonID1 = GlobalConfiguration.ReferToPerson ? UserConfiguration.AgencyPersonID : (int?)null;
+            item.PersonID2 = recipientID;
+            return MailDB.Open(MailTests.Add(item));
         }
 
         // The program with persons (GlobalConfiguration.ReferToPerson), the given person logged in; both restored afterwards.

@@ -6,6 +6,7 @@ using Postbook.Data;
 using Postbook.Definitions;
 using Xunit;
 using static Postbook.Tests.MailListTests;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
@@ -33,11 +34,10 @@ namespace Postbook.Tests
             return MailDB.GetLatestMailID(MailDB.ListStatus.OnlineItems);
         }
 
-        internal static string Tag() => "T" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
         internal static int NewPerson(string lastName, bool advancedView = false)
         {
-            var person = new PersonItem { LastName = lastName, FirstName = "Erika", UserName = lastName + Tag(), Password = "geheim", AdvancedView = advancedView };
+            var person = new PersonItem { LastName = lastName, FirstName = "Erika", UserName = lastName + Unique("T"), Password = "geheim", AdvancedView = advancedView };
             Assert.Equal(ReturnValue.NoError, PersonDB.AddNew(person));
             return PersonDB.Open(person.UID).PersonID;
         }
@@ -50,7 +50,7 @@ namespace Postbook.Tests
         [Fact]
         public void AddExternalInboxAndInternalSentItems()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int inboxID = Add(NewMail(Mode.Inbox, Internal.External, "Müller " + tag, "Anfrage"));
             var sent = NewMail(Mode.Sent, Internal.Internal, "Schulz " + tag, "Antwort");
             sent.Postage = 1.45;
@@ -84,7 +84,7 @@ namespace Postbook.Tests
         [Fact]
         public void AddWithoutRequiredFieldIsRefused()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             Assert.Equal(ReturnValue.RequiredFieldEmpty, MailDB.AddNew(NewMail(Mode.Inbox, Internal.External, tag, string.Empty)));
             Assert.Empty(List(query: tag));
         }
@@ -121,7 +121,7 @@ namespace Postbook.Tests
         [Fact]
         public void DeleteItemAndDeleteAsCopyRecipient()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int deleted = Add(NewMail(Mode.Sent, Internal.External, tag, "Weg"));
             int copied = Add(NewMail(Mode.Sent, Internal.External, tag, "Kopie"));
             int person = NewPerson("Kopie" + tag);
@@ -190,7 +190,7 @@ namespace Postbook.Tests
         [Fact]
         public void ConvertInboxToSentKeepsNumber()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             var item = MailDB.Open(Add(NewMail(Mode.Inbox, Internal.External, tag, "Falsch eingetragen")));
             int number = item.InboxSentID;
             // mnuInboxConvertToSent_Executed with EnforceUniqueInboxSentID
@@ -208,7 +208,7 @@ namespace Postbook.Tests
         [Fact]
         public void ConvertSentToInboxWithOwnNumberSeries()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             var sent = NewMail(Mode.Sent, Internal.External, tag, "Falsch eingetragen");
             sent.Postage = 0.85;
             var item = MailDB.Open(Add(sent));
@@ -315,7 +315,7 @@ namespace Postbook.Tests
         [Fact]
         public void PostageSumsOfListAndPostageCashStatus()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             DateTime day = new DateTime(2006, 7, 3);
             void AddSent(double postage, DateTime entryDate, Status status)
             {
@@ -367,7 +367,7 @@ namespace Postbook.Tests
         [Fact]
         public void AddAndEditAreLoggedAndExported()
         {
-            var tag = Tag();
+            var tag = Unique("T");
             int editor = NewPerson("Bearbeiter" + tag);
             var mail = NewMail(Mode.Inbox, Internal.External, tag, "Erste Fassung");
             mail.PersonID1 = mail.PersonID2 = editor;

@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using Postbook.Configuration;
 using Postbook.Definitions;
 using Xunit;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
@@ -14,7 +15,6 @@ namespace Postbook.Tests
     [Collection("Postbook")]
     public class MasterDataTests
     {
-        static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         [Fact]
         public void Categories_AddEditDelete()
@@ -69,10 +69,10 @@ namespace Postbook.Tests
             MediumDB.AddNew(new MediumItem { Title = title, MediumCode = title });
             CategoryItem c = CategoryDB.Open(CategoryDB.GetLatestCategoryID());
             MediumItem m = MediumDB.Open(MediumDB.GetLatestMediumID());
-            var mail = new MailItem { Mode = Mode.Inbox, Internal = Internal.External, EntryDate = DateTime.Today, LastName = title, Subject = title,
-                CategoryID = c.CategoryID, MediumID = m.MediumID, StatusID = (short)Status.Online, TimeStamp = DateTime.Now, Created = DateTime.Now };
-            Assert.Equal(ReturnValue.NoError, MailDB.AddNew(mail));
-            mail = MailDB.Open(MailDB.GetLatestMailID(MailDB.ListStatus.AllItems));
+            var mail = MailTests.NewMail(Mode.Inbox, Internal.External, title, title);
+            mail.CategoryID = c.CategoryID;
+            mail.MediumID = m.MediumID;
+            mail = MailDB.Open(MailTests.Add(mail));
 
             Assert.Equal(ReturnValue.ProcessingDenied, CategoryDB.Delete(c));
             Assert.Equal(ReturnValue.ProcessingDenied, MediumDB.Delete(m));

@@ -4,13 +4,13 @@ using System.Linq;
 using Postbook.Configuration;
 using Postbook.Definitions;
 using Xunit;
+using static Postbook.Tests.PostbookDatabase;
 
 namespace Postbook.Tests
 {
     [Collection("Postbook")]
     public class PersonTests
     {
-        internal static string Unique(string text) => text + Guid.NewGuid().ToString("N").Substring(0, 10);
 
         // WindowPerson, mode Add: a new PersonItem with the form's values, PersonDB.AddNew, then PersonDB.GetLatestPersonID.
         internal static PersonItem NewPerson(string userName, string password = "Geheim1", string windowsSID = "")

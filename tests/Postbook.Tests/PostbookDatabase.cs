@@ -18,6 +18,8 @@ namespace Postbook.Tests
 
         public string IniFile => Path.Combine(Folder, "postbook.ini");
 
+        public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+
         public static string Shipped(string name) => Path.Combine(Path.GetDirectoryName(typeof(PostbookDatabase).Assembly.Location), "Defaults", name);
 
         public PostbookDatabase()
