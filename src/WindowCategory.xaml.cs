@@ -188,11 +188,6 @@ namespace Postbook
             }
         }
 
-        protected override void OnPreviewMouseDown(MouseButtonEventArgs args)
-        {
-            base.OnPreviewMouseDown(args);
-        }
-
         protected override void OnPreviewMouseWheel(MouseWheelEventArgs args)
         {
             base.OnPreviewMouseWheel(args);

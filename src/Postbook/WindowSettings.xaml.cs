@@ -172,11 +172,6 @@ namespace Postbook
             return configuration.GetProperty((string)control.Tag);
         }
 
-        protected override void OnPreviewMouseDown(MouseButtonEventArgs args)
-        {
-            base.OnPreviewMouseDown(args);
-        }
-
         protected override void OnPreviewMouseWheel(MouseWheelEventArgs args)
         {
             base.OnPreviewMouseWheel(args);
