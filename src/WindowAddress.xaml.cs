@@ -867,8 +867,8 @@ namespace Postbook
         private void BoxFilter_txtQuery_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Bestimme die AddressID des aktuell selektierten Objekts, falls ein Objekt selektiert wird.
-            short? selectedAddressID = null;
-            if (dataGrid1.SelectedIndex != -1) selectedAddressID = Convert.ToInt16(dataGrid1.SelectedValue);
+            int? selectedAddressID = null;
+            if (dataGrid1.SelectedIndex != -1) selectedAddressID = Convert.ToInt32(dataGrid1.SelectedValue);
 
             // Aktualisiere das Datengitter.
             dataGrid1_Init( (selectedAddressID == null) ? null : (int?)selectedAddressID );

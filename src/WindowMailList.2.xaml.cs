@@ -398,6 +398,7 @@ namespace Postbook
                     WindowMailItem window = new WindowMailItem(this);
                     window.Owner = this;
                     window.WindowMode = WindowMailItemMode.SentAddDuplicate;
+                    window.Internal = mailItem.Internal;
                     window.OriginMailID = mailItem.MailID;
                     ShowWindowAsDialog(window);
                 }

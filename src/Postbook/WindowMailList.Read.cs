@@ -310,6 +310,7 @@ namespace Postbook
 					WindowMailItem window = new WindowMailItem(this);
 					window.Owner = this;
 					window.WindowMode = WindowMailItemMode.InboxAddDuplicate;
+					window.Internal = selectedItem.Internal;
 					window.OriginMailID = selectedItem.MailID;
 
 					ShowWindowAsDialog(window);

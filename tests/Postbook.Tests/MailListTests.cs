@@ -121,6 +121,26 @@ namespace Postbook.Tests
         }
 
         [Fact]
+        public void ArchivedCopyLeavesOnlyTheCopyRecipientsOnlineList()
+        {
+            int months = GlobalConfiguration.MonthsAutoArchiving;
+            var tag = Unique("T");
+            int copy = NewPerson("Kopie" + tag);
+            int mailID = Add(NewMail(Mode.Inbox, Internal.External, tag, "Kopie", new DateTime(2000, 6, 1)));
+            AddCopyRecipient(mailID, copy);
+            try
+            {
+                // Posteingang > AutoArchivierung in user mode "Kopieempfänger": the copy is archived, the mail stays online
+                GlobalConfiguration.MonthsAutoArchiving = (DateTime.Now.Year - 2001) * 12 + DateTime.Now.Month - 1;
+                Assert.Equal(1, CarbonCopyDB.GetAutoArchivingResult(Mode.Inbox, copy));
+            }
+            finally { GlobalConfiguration.MonthsAutoArchiving = months; }
+            Assert.Equal(new[] { mailID }, List(query: tag));
+            Assert.Empty(List(userMode: UserMode.CopyRecipient, personID: copy, query: tag));
+            Assert.Equal(new[] { mailID }, List(userMode: UserMode.CopyRecipient, personID: copy, query: tag, status: MailDB.ListStatus.ArchivedItems));
+        }
+
+        [Fact]
         public void ListStatusSortAndItemsMax()
         {
             var tag = Unique("T");

@@ -15,11 +15,8 @@ namespace Postbook
 
             try
             {
-                // Check whether the item is marked for resubmission
-                if (value != null && value != DBNull.Value && System.Convert.ToBoolean(value))
-                {
-                    result = "\uE121";
-                }
+                // Symbols of the global settings, as in the printed list
+                result = value != null && value != DBNull.Value && System.Convert.ToBoolean(value) ? Configuration.GlobalConfiguration.ResubmissionTrueSymbol : Configuration.GlobalConfiguration.ResubmissionFalseSymbol;
             }
             catch
             {
