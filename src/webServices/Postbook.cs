@@ -14,7 +14,7 @@ namespace Postbook.webServices {
     public partial class Postbook : SoapHttpClientProtocol {
         
         public Postbook() {
-            this.Url = ConfigurationManager.AppSettings["PostbookWebServiceUrl"] ?? "http://localhost/Postbook/Postbook.asmx";
+            this.Url = ConfigurationManager.AppSettings["PostbookWebServiceUrl"] ?? "http://localhost:8731/Postbook/Postbook.asmx";
         }
         
         [SoapDocumentMethod("http://tempuri.org/GetLatestVersion")]
