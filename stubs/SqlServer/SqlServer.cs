@@ -9,7 +9,7 @@
 //   '+' beside a string literal or before CAST -> ||, CAST(x AS nvarchar/varbinary), columns nvarchar/char/text/varbinary
 //   [(n|max)] (text gets COLLATE NOCASE: SQL Server's default collation ignores case), INT IDENTITY(1,1) [NOT NULL]
 //   [PRIMARY KEY] -> INTEGER PRIMARY KEY AUTOINCREMENT,
-//   DATEDIFF(day, a, b), CONVERT(datetime, s, 101), RIGHT(s, n), GETDATE(), BACKUP/RESTORE DATABASE .. DISK = @P
+//   DATEDIFF(day, a, b), CONVERT(datetime, s, 101), RIGHT(s, n), GETDATE(), NEWID(), BACKUP/RESTORE DATABASE .. DISK = @P
 //   (file in the same folder), USE / ALTER DATABASE (nothing to do).
 // - Values: DateTime parameters are stored as sortable ISO text (DbType.Date drops the time, as SqlClient does); the
 //   reader returns each column in its declared SQL Server type (int -> Int32, bit -> Boolean, datetime -> DateTime, ...).
@@ -105,6 +105,7 @@ namespace SqlServer
             CreateFunction("CONVERT", (string type, string s, long style) => s == null ? null
                 : (style == 101 ? DateTime.ParseExact(s, "M/d/yyyy", CultureInfo.InvariantCulture) : Day(s)).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
             CreateFunction("RIGHT_", (string s, long n) => s?.Substring(Math.Max(0, s.Length - (int)n)));
+            CreateFunction("NEWID", () => Guid.NewGuid().ToByteArray());
         }
 
         static DateTime Day(string s) => DateTime.Parse(s, CultureInfo.InvariantCulture).Date;

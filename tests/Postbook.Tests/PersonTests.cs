@@ -123,6 +123,31 @@ namespace Postbook.Tests
         }
 
         [Fact]
+        public void ShippedAdministratorLogsInAfterTheFirstRunChoiceWithPersons()
+        {
+            bool referToPerson = GlobalConfiguration.ReferToPerson;
+            try
+            {
+                // WindowStart: "Erweitert (mit Personenbezug)", then WindowLogin.btnOK with the login the README names
+                GlobalConfiguration.ReferToPerson = true;
+                Assert.True(GlobalConfiguration.Update(ApplicationInfo.LicenseLevel));
+                KeepingTheLogin(() =>
+                {
+                    PersonItem person = PersonDB.Open("admin", "admin");
+                    Assert.Equal((short)Status.Online, person.StatusID);
+                    UserConfiguration.Open(person.PersonID);
+                    Assert.True(UserConfiguration.IsInitialized);
+                    Assert.True(UserConfiguration.SystemAdministration);
+                });
+            }
+            finally
+            {
+                GlobalConfiguration.ReferToPerson = referToPerson;
+                GlobalConfiguration.Update(ApplicationInfo.LicenseLevel);
+            }
+        }
+
+        [Fact]
         public void LoginRefusesWrongPasswordsAndFindsPasswordsStoredUnderTheOtherSetting()
         {
             bool saved = GlobalConfiguration.EnablePasswordEncryption;

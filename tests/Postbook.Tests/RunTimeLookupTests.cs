@@ -7,7 +7,7 @@ using Xunit;
 namespace Postbook.Tests
 {
     /// <summary>
-    /// What the build can't see: XAML resource keys are looked up when a window is built, report parameters when a report is set up.
+    /// What the build can't see: XAML resource keys are looked up when a window is built, report parameters when a report is set up, embedded files when a window opens.
     /// </summary>
     public class RunTimeLookupTests
     {
@@ -33,6 +33,14 @@ namespace Postbook.Tests
                           where !text.Contains(key) && !application.Contains(key)
                           select Path.GetFileName(file) + ": " + use.Groups[1].Value;
             Assert.Empty(missing);
+        }
+
+        [Fact]
+        public void FirstRunSetupHelpIsEmbedded()
+        {
+            // WindowFirstRunSetup loads it into its RichTextBox
+            using (Stream stream = typeof(Common).Assembly.GetManifestResourceStream("Postbook.firstrunsetup.rtf"))
+                Assert.StartsWith("{\\rtf1", new StreamReader(stream).ReadLine());
         }
 
         [Fact]
