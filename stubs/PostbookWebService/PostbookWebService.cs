@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Security;
 using System.Text;
 using System.Threading;
-using System.Xml;
 
 namespace PostbookWebService
 {
@@ -62,16 +61,9 @@ namespace PostbookWebService
 
         private static void Answer(HttpListenerContext context, string version)
         {
-            // the operation: the SOAPAction header ("http://tempuri.org/GetLatestVersion", quoted or not), else the body's element
+            // the operation: the SOAPAction header the client sends ("http://tempuri.org/GetLatestVersion", quoted)
             string operation = (context.Request.Headers["SOAPAction"] ?? string.Empty).Trim().Trim('"');
             operation = operation.Substring(operation.LastIndexOf('/') + 1);
-            if (operation.Length == 0 && context.Request.HasEntityBody)
-            {
-                XmlDocument request = new XmlDocument();
-                request.Load(context.Request.InputStream);
-                XmlNode body = request.GetElementsByTagName("Body", Soap)[0];
-                operation = body != null && body.FirstChild != null ? body.FirstChild.LocalName : string.Empty;
-            }
 
             string content;
             if (operation == "GetLatestVersion")
