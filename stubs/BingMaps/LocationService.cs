@@ -71,11 +71,11 @@ namespace BingMaps
                     new
                     {
                         address = new { addressLine, postalCode, locality, formattedAddress = addressLine + ", " + postalCode + " " + locality },
-                        point = new { type = "Point", coordinates = fixedPoint }
+                        point = new { coordinates = fixedPoint }
                     }
                 };
 
-            byte[] response = Encoding.UTF8.GetBytes(new JavaScriptSerializer().Serialize(new { statusCode = 200, resourceSets = new[] { new { estimatedTotal = resources.Length, resources } } }));
+            byte[] response = Encoding.UTF8.GetBytes(new JavaScriptSerializer().Serialize(new { resourceSets = new[] { new { resources } } }));
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.ContentLength64 = response.Length;
             context.Response.OutputStream.Write(response, 0, response.Length);
