@@ -132,6 +132,8 @@ namespace Postbook.Configuration
             mdbFilePathAndName = Path.Combine(Common.GetApplicationDataPath(), mdbSourceFileName);
             pathDocuments = Path.Combine(Common.GetApplicationDataPath(), Common.GetValidFileName($"Documents.{Item.Title.ToLower()}", true));
 
+            bool iniMoved = false, mdbMoved = false, docsMoved = false;
+
             try
             {
                 // verifying if files to rename doesn't exists
@@ -139,12 +141,19 @@ namespace Postbook.Configuration
                     throw new Exception();
 
                 File.Move(oldIniSourcePathAndFileName, iniSourcePathAndFileName);
+                iniMoved = true;
 
                 if (oldMdbFilePathAndName.StartsWith(Common.GetApplicationDataPath()))
+                {
                     File.Move(oldMdbFilePathAndName, mdbFilePathAndName);
+                    mdbMoved = true;
+                }
 
                 if (oldPathDocuments.StartsWith(Common.GetApplicationDataPath()))
+                {
                     Directory.Move(oldPathDocuments, pathDocuments);
+                    docsMoved = true;
+                }
 
                 // modifying file copy
                 XmlDocument xmlDoc_source = new XmlDocument();
@@ -162,6 +171,21 @@ namespace Postbook.Configuration
             }
             catch
             {
+                // failed to rename, so restore previous names
+                try
+                {
+                    if (docsMoved)
+                        Directory.Move(pathDocuments, oldPathDocuments);
+
+                    if (mdbMoved)
+                        File.Move(mdbFilePathAndName, oldMdbFilePathAndName);
+
+                    if (iniMoved)
+                        File.Move(iniSourcePathAndFileName, oldIniSourcePathAndFileName);
+                }
+                catch
+                { }
+
                 return ReturnValue.UndefinedError;
             }
         }
