@@ -6,7 +6,8 @@
 // - Registration: SqlServerFactory.Register() puts this factory in the row "System.Data.SqlClient" of the provider table
 //   of DbProviderFactories (under Mono neither app.config nor RegisterFactory replaces that row).
 // - T-SQL translated (only what Postbook's SQL uses): GO lines, [NAME], dbo., N'..', TOP n / TOP (n) -> LIMIT n,
-//   '+' beside a string literal or before CAST -> ||, CAST(x AS nvarchar/varbinary), columns nvarchar/char/text/varbinary
+//   '+' beside a string literal or before CAST -> ||, CAST(x AS nvarchar/varbinary) (without a length SQL Server keeps 30
+//   characters or 30 bytes, that is 15 characters of text), columns nvarchar/char/text/varbinary
 //   [(n|max)] (text gets COLLATE NOCASE: SQL Server's default collation ignores case), INT IDENTITY(1,1) [NOT NULL]
 //   [PRIMARY KEY] -> INTEGER PRIMARY KEY AUTOINCREMENT,
 //   DATEDIFF(day, a, b), CONVERT(datetime, s, 101), RIGHT(s, n), GETDATE(), NEWID(), BACKUP/RESTORE DATABASE .. DISK = @P
@@ -46,10 +47,15 @@ namespace SqlServer
             + @"|\b(n?varchar|n?char|n?text|varbinary)\b(?:\s*\(\s*(?:\d+|max)\s*\))?|\b(DATEDIFF|CONVERT)\s*\(\s*(\w+)\s*,|\bRIGHT\s*\(|\bGETDATE\s*\(\s*\)|^\s*GO\s*$",
             RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
+        static readonly Regex CastWithoutLength = new Regex(@"\bCAST\s*\(((?:[^()]|\((?<d>)|\)(?<-d>))*?)(?(d)(?!))\s+AS\s+(nvarchar|varbinary)\s*\)", RegexOptions.IgnoreCase);
+
         public static string Translate(string sql)
         {
             if (string.IsNullOrEmpty(sql)) return sql;
             if (Regex.IsMatch(sql, @"^\s*(USE|ALTER\s+DATABASE)\b", RegexOptions.IgnoreCase)) return "SELECT 0";
+            for (Match m; (m = CastWithoutLength.Match(sql)).Success; )
+                sql = sql.Substring(0, m.Index) + "CAST(substr(" + m.Groups[1].Value + ", 1, " + (m.Groups[2].Value.ToUpperInvariant() == "VARBINARY" ? 15 : 30)
+                    + ") AS " + m.Groups[2].Value + "(max))" + sql.Substring(m.Index + m.Length);
             string s = Tokens.Replace(sql, m =>
             {
                 string u = m.Value.ToUpperInvariant();

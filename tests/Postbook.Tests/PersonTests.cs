@@ -165,6 +165,9 @@ namespace Postbook.Tests
                 NewPerson(plain, "Herbst2024");
                 Assert.NotEqual("Sommer2024", PersonDB.Open(person.PersonID).Password);
                 Assert.Equal(person.PersonID, PersonDB.Open(encrypted, "Sommer2024").PersonID);
+                string longPassword = Unique("lang");
+                NewPerson(longPassword, "Herbstferien2024-Oktober");
+                Assert.Null(PersonDB.Open(longPassword, "Herbstferien2024-November"));
 
                 GlobalConfiguration.EnablePasswordEncryption = true;
                 Assert.Equal("Herbst2024", PersonDB.Open(plain, "Herbst2024").Password);

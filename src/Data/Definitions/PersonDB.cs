@@ -524,7 +524,7 @@ namespace Postbook.Definitions
 
                 if (LocalConfiguration.DatabaseType == DatabaseType.MSSqlServer)
                 {
-                    comStr = "SELECT PERSONID FROM T_PERSON WHERE USERNAME = @PARAM01 AND (CAST(PASSWORD AS varbinary) = CAST(CAST(@PARAM02 AS nvarchar) AS varbinary) OR CAST(PASSWORD AS varbinary) = CAST(CAST(@PARAM03 AS nvarchar) AS varbinary)) ORDER BY STATUSID";
+                    comStr = "SELECT PERSONID FROM T_PERSON WHERE USERNAME = @PARAM01 AND (CAST(PASSWORD AS varbinary(max)) = CAST(CAST(@PARAM02 AS nvarchar(max)) AS varbinary(max)) OR CAST(PASSWORD AS varbinary(max)) = CAST(CAST(@PARAM03 AS nvarchar(max)) AS varbinary(max))) ORDER BY STATUSID";
 
                     p.Add(new CommandParameter("@PARAM01", DbType.String, UserName));
                     p.Add(new CommandParameter("@PARAM02", DbType.String, Password));
@@ -545,6 +545,7 @@ namespace Postbook.Definitions
                 }
                 else
                 {
+                    dataReader.Close();
                     throw new Exception();
                 }
             }
@@ -584,6 +585,7 @@ namespace Postbook.Definitions
                 }
                 else
                 {
+                    dataReader.Close();
                     throw new Exception();
                 }
             }
@@ -628,6 +630,7 @@ namespace Postbook.Definitions
                 }
                 else
                 {
+                    dataReader.Close();
                     throw new Exception();
                 }
             }

@@ -457,7 +457,7 @@ namespace Postbook.Definitions
 							parameters.Add(new CommandParameter("@PARAM04", DbType.String, Common.EncryptRijndael(password)));
 							break;
 						case DatabaseType.MSSqlServer:
-							sqlText = @"SELECT COUNT(1) AS ANZAHL FROM T_PERSON WHERE PERSONID <> @PARAM01 AND USERNAME = @PARAM02 AND (CAST(PASSWORD AS varbinary) = CAST(CAST(@PARAM03 AS nvarchar) AS varbinary) OR CAST(PASSWORD AS varbinary) = CAST(CAST(@PARAM04 AS nvarchar) AS varbinary)) AND (STATUSID = 1 OR STATUSID = 2 OR STATUSID = 3)";
+							sqlText = @"SELECT COUNT(1) AS ANZAHL FROM T_PERSON WHERE PERSONID <> @PARAM01 AND USERNAME = @PARAM02 AND (CAST(PASSWORD AS varbinary(max)) = CAST(CAST(@PARAM03 AS nvarchar(max)) AS varbinary(max)) OR CAST(PASSWORD AS varbinary(max)) = CAST(CAST(@PARAM04 AS nvarchar(max)) AS varbinary(max))) AND (STATUSID = 1 OR STATUSID = 2 OR STATUSID = 3)";
 							parameters.Add(new CommandParameter("@PARAM01", DbType.Int32, personID));
 							parameters.Add(new CommandParameter("@PARAM02", DbType.String, userName));
 							parameters.Add(new CommandParameter("@PARAM03", DbType.String, password));
