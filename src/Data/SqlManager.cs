@@ -91,7 +91,13 @@ namespace Postbook.Data
 				case Provider.OleDb:
 					while (CommandText.IndexOf("@PARAM", StringComparison.OrdinalIgnoreCase) >= 0)
 					{
-						CommandText = CommandText.Substring(0, CommandText.IndexOf("@PARAM")) + "?" + CommandText.Substring(CommandText.IndexOf("@PARAM", StringComparison.OrdinalIgnoreCase) + 8);
+						int paramIndex = CommandText.IndexOf("@PARAM", StringComparison.OrdinalIgnoreCase);
+						int paramEnd = paramIndex + 6;
+						while (paramEnd < CommandText.Length && (char.IsLetterOrDigit(CommandText[paramEnd]) || CommandText[paramEnd] == '_'))
+						{
+							paramEnd++;
+						}
+						CommandText = CommandText.Substring(0, paramIndex) + "?" + CommandText.Substring(paramEnd);
 					}
 					break;
 			}
@@ -210,6 +216,8 @@ namespace Postbook.Data
 
 			if (!string.IsNullOrEmpty(CommandText) && (Connection != null))
 			{
+				this.ConvertCommandText(ref CommandText);
+
 				DbCommand command = this.ProviderFactory.CreateCommand();
 
 				command.CommandText = CommandText;
