@@ -18,11 +18,14 @@ namespace Postbook.Definitions
 
                 List<ADUserItem> temp = new List<ADUserItem>();
 
-                DirectoryEntry searchEntry = new DirectoryEntry(SearchPath);
-                DirectorySearcher directorySearcher = new DirectorySearcher(searchEntry);
+                using (DirectoryEntry searchEntry = new DirectoryEntry(SearchPath))
+                using (DirectorySearcher directorySearcher = new DirectorySearcher(searchEntry))
+                {
                 directorySearcher.Filter = SearchFilter;
+                directorySearcher.PageSize = 1000;
 
-                SearchResultCollection searchResultCollection = directorySearcher.FindAll();
+                using (SearchResultCollection searchResultCollection = directorySearcher.FindAll())
+                {
 
                 foreach (SearchResult searchResult in searchResultCollection)
                 {
@@ -47,6 +50,8 @@ namespace Postbook.Definitions
 
                     if (!AccountDisable.HasValue || AccountDisable.Value == item.AccountDisable)
                         temp.Add(item);
+                }
+                }
                 }
 
                 temp.Sort();
