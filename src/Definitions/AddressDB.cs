@@ -161,6 +161,8 @@ namespace Postbook.Definitions
 
         public static AddressItem Open(Int32 AddressID)
         {
+            DbDataReader dbr = null;
+
             try
             {
                 if (AddressID == 0) throw new Exception();
@@ -171,7 +173,7 @@ namespace Postbook.Definitions
 
                 cp.Add(new CommandParameter("@PARAM01", DbType.Int32, AddressID));
 
-                DbDataReader dbr = SqlManager.GetDataReader(sql, cp);
+                dbr = SqlManager.GetDataReader(sql, cp);
 
                 if (dbr.HasRows)
                 {
@@ -226,6 +228,10 @@ namespace Postbook.Definitions
             catch
             {
                 return null;
+            }
+            finally
+            {
+                if (dbr != null) dbr.Close();
             }
         }
 
