@@ -73,7 +73,7 @@ namespace Postbook.Definitions
 				
 				commandParameters.Add(new CommandParameter("@PARAM01", DbType.Int32, CountryID));
 
-				System.Data.Common.DbDataReader dataReader = SqlManager.GetDataReader(selStr, commandParameters);
+				using (System.Data.Common.DbDataReader dataReader = SqlManager.GetDataReader(selStr, commandParameters))
 
 				if (dataReader.HasRows)
 				{
