@@ -69,7 +69,8 @@ namespace Postbook.Definitions
 				
 				CommandParameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, DepartmentID));
 
-				DbDataReader reader = SqlManager.GetDataReader(sqlCommandText, CommandParameters);
+				using (DbDataReader reader = SqlManager.GetDataReader(sqlCommandText, CommandParameters))
+				{
 				if (reader.HasRows)
 				{
 					reader.Read();
@@ -86,6 +87,7 @@ namespace Postbook.Definitions
 				else
 				{
 					throw new System.Exception();
+				}
 				}
 			}
 			catch
