@@ -1308,7 +1308,9 @@ namespace Postbook.Definitions
                 case ListStatus.OnlineAndArchivedItems: { CommandText_ += " WHERE (STATUSID = 1 OR STATUSID = 3)"; break; }
             }
 
-            return Convert.ToInt32(SqlManager.GetScalarCommandResult(CommandText_));
+            var ScalarCommandResult_ = SqlManager.GetScalarCommandResult(CommandText_);
+
+            return ScalarCommandResult_ == DBNull.Value ? 0 : Convert.ToInt32(ScalarCommandResult_);
         }
 
         public static int GetNewInboxSentID(Mode Mode)
