@@ -116,7 +116,8 @@ namespace Postbook.Definitions
                 string CommandText = "SELECT * FROM T_MAILLIST_USERMODE WHERE MAILLIST_USERMODEID = @PARAM01";
                 Parameters.Add(new CommandParameter("@PARAM01", DbType.Int16, MailListUserModeID));
                 //Call query command
-                DbDataReader DataReader = SqlManager.GetDataReader(CommandText, Parameters);
+                using (DbDataReader DataReader = SqlManager.GetDataReader(CommandText, Parameters))
+                {
 
 
                 //Records found
@@ -150,6 +151,7 @@ namespace Postbook.Definitions
                 else
                 {
                     throw new Exception();
+                }
                 }
             }
             catch
