@@ -241,6 +241,7 @@ namespace Postbook.Definitions
         /// <returns></returns>
         public static MailNoteItem Open(int MailNoteID)
         {
+            DbDataReader DataReader = null;
             try
             {
                 if (MailNoteID == 0)
@@ -256,7 +257,7 @@ namespace Postbook.Definitions
                 string CommandText = "SELECT * FROM T_MAIL_NOTE WHERE MAIL_NOTEID = @PARAM01";
                 Parameters.Add(new CommandParameter("@PARAM01", DbType.Int32, MailNoteID));
                 //Call query command
-                DbDataReader DataReader = SqlManager.GetDataReader(CommandText, Parameters);
+                DataReader = SqlManager.GetDataReader(CommandText, Parameters);
 
 
                 //Records found
@@ -306,6 +307,13 @@ namespace Postbook.Definitions
             catch
             {
                 return null;
+            }
+            finally
+            {
+                if (DataReader != null)
+                {
+                    DataReader.Close();
+                }
             }
         }
         /// <summary>
