@@ -49,6 +49,7 @@ namespace Postbook.BingMaps
                 {
                     foreach (var resource in package.resources)
                     {
+                        if (result.Latitude.HasValue) break;
                         result.AddressLine = resource.address.addressLine;
                         result.FormattedAddress = resource.address.formattedAddress;
                         result.Locality = resource.address.locality;
@@ -106,6 +107,7 @@ namespace Postbook.BingMaps
                 {
                     foreach (var resource in package.resources)
                     {
+                        if (result.Latitude.HasValue) break;
                         result.AddressLine = resource.address.addressLine;
                         result.FormattedAddress = resource.address.formattedAddress;
                         result.Locality = resource.address.locality;
