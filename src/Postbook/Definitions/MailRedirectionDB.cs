@@ -167,7 +167,7 @@ namespace Postbook.Definitions
 
                     lstParams.Add(new CommandParameter("@PARAM01", DbType.Int32, MailRedirectionID));
 
-                    DbDataReader drMailRedirection = SqlManager.GetDataReader(sCommandString, lstParams);
+                    using (DbDataReader drMailRedirection = SqlManager.GetDataReader(sCommandString, lstParams))
 
                     if (drMailRedirection.HasRows)
                     {
