@@ -83,7 +83,7 @@ namespace Postbook.Definitions
 
                     lstParams.Add(new CommandParameter("@PARAM01", DbType.Int32, MediumID));
 
-                    DbDataReader drMedium = SqlManager.GetDataReader(sCommandString, lstParams);
+                    using (DbDataReader drMedium = SqlManager.GetDataReader(sCommandString, lstParams))
 
                     if (drMedium.HasRows)
                     {
