@@ -75,7 +75,7 @@ namespace Postbook.Definitions
         {
             get
             {
-                string s = title;
+                string s = title ?? String.Empty;
 
                 if (s.Length > Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["DisplayStringLengthMax"]))
                 {
