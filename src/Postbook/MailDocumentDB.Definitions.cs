@@ -119,7 +119,7 @@ namespace Postbook.Definitions
             {
                 string fileType = string.Empty;
 
-                if (fileName != string.Empty)
+                if (!string.IsNullOrEmpty(fileName))
                 {
                     FileInfo documentFile = new FileInfo(Path.Combine(LocalConfiguration.PathDocuments, fileName));
 
@@ -142,7 +142,7 @@ namespace Postbook.Definitions
             {
                 Nullable<long> fileSize = null;
 
-                if (fileName != string.Empty)
+                if (!string.IsNullOrEmpty(fileName))
                 {
                     FileInfo documentFile = new FileInfo(Path.Combine(LocalConfiguration.PathDocuments, fileName));
 
@@ -165,7 +165,7 @@ namespace Postbook.Definitions
             {
                 DateTime lastWriteTime = DateTime.MinValue;
 
-                if (fileName != string.Empty)
+                if (!string.IsNullOrEmpty(fileName))
                 {
                     FileInfo documentFile = new FileInfo(Path.Combine(LocalConfiguration.PathDocuments, fileName));
 
@@ -275,6 +275,8 @@ namespace Postbook.Definitions
         /// <returns>The related object or null</returns>
         public static MailDocumentItem Open(int MailDocumentID)
         {
+            System.Data.Common.DbDataReader sqlReader = null;
+
             try
             {
                 if (MailDocumentID == 0)
@@ -287,7 +289,7 @@ namespace Postbook.Definitions
 
                 sqlParameter.Add(new CommandParameter("@PARAM01", DbType.Int32, MailDocumentID));
 
-                System.Data.Common.DbDataReader sqlReader = SqlManager.GetDataReader(sqlCommandText, sqlParameter);
+                sqlReader = SqlManager.GetDataReader(sqlCommandText, sqlParameter);
 
                 if (sqlReader.HasRows)
                 {
@@ -331,6 +333,11 @@ namespace Postbook.Definitions
             }
             catch
             {
+                if (sqlReader != null)
+                {
+                    sqlReader.Close();
+                }
+
                 return null;
             }
         }
