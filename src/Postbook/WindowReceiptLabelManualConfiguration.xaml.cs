@@ -369,7 +369,7 @@ namespace Postbook
                 {
                     var dblMargins = (double)dudMarginTop.Value + (double)dudMarginBottom.Value;
 
-                    if ((double)dudLabelHeight.Value < dblMargins)
+                    if (dudLabelHeight.Value != null && (double)dudLabelHeight.Value < dblMargins)
                     {
                         dudLabelHeight.Value = dblMargins;
                     }
@@ -387,7 +387,7 @@ namespace Postbook
                 {
                     var dblMargins = (double)dudMarginLeft.Value + (double)dudMarginRight.Value;
 
-                    if ((double)dudLabelWidth.Value < dblMargins)
+                    if (dudLabelWidth.Value != null && (double)dudLabelWidth.Value < dblMargins)
                     {
                         dudLabelWidth.Value = dblMargins;
                     }
@@ -405,7 +405,7 @@ namespace Postbook
                 {
                     var dblDiff = (double)dudLabelHeight.Value - (double)dudMarginTop.Value;
 
-                    if ((double)dudMarginBottom.Value > dblDiff)
+                    if (dudMarginBottom.Value != null && (double)dudMarginBottom.Value > dblDiff)
                     {
                         dudMarginBottom.Value = dblDiff;
                     }
@@ -423,7 +423,7 @@ namespace Postbook
                 {
                     var dblDiff = (double)dudLabelWidth.Value - (double)dudMarginRight.Value;
 
-                    if ((double)dudMarginLeft.Value > dblDiff)
+                    if (dudMarginLeft.Value != null && (double)dudMarginLeft.Value > dblDiff)
                     {
                         dudMarginLeft.Value = dblDiff;
                     }
@@ -441,7 +441,7 @@ namespace Postbook
                 {
                     var dblDiff = (double)dudLabelWidth.Value - (double)dudMarginLeft.Value;
 
-                    if ((double)dudMarginRight.Value > dblDiff)
+                    if (dudMarginRight.Value != null && (double)dudMarginRight.Value > dblDiff)
                     {
                         dudMarginRight.Value = dblDiff;
                     }
@@ -459,7 +459,7 @@ namespace Postbook
                 {
                     var dblDiff = (double)dudLabelHeight.Value - (double)dudMarginBottom.Value;
 
-                    if ((double)dudMarginTop.Value > dblDiff)
+                    if (dudMarginTop.Value != null && (double)dudMarginTop.Value > dblDiff)
                     {
                         dudMarginTop.Value = dblDiff;
                     }
