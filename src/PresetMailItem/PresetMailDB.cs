@@ -135,6 +135,8 @@ namespace Postbook.Definitions
         /// <returns>Returns the preset-mail if successful, otherwise null.</returns>
         public static PresetMailItem Open(int PresetMailID)
         {
+            System.Data.Common.DbDataReader reader = null;
+
             try
             {
                 if (PresetMailID == 0) { throw new Exception(); }
@@ -144,7 +146,7 @@ namespace Postbook.Definitions
 
                 commandParameters.Add(new CommandParameter("@PARAM01", DbType.Int32, PresetMailID));
 
-                System.Data.Common.DbDataReader reader = SqlManager.GetDataReader(commandText, commandParameters);
+                reader = SqlManager.GetDataReader(commandText, commandParameters);
 
                 if (reader.HasRows)
                 {
@@ -327,6 +329,7 @@ namespace Postbook.Definitions
             }
             catch
             {
+                if (reader != null) { reader.Close(); }
                 return null;
             }
         }
@@ -338,6 +341,8 @@ namespace Postbook.Definitions
         /// <returns>Returns the preset-mail if successful, otherwise null.</returns>
         public static PresetMailItem Open(Guid UID)
         {
+            System.Data.Common.DbDataReader reader = null;
+
             try
             {
                 List<CommandParameter> commandParameters = new List<CommandParameter>();
@@ -345,7 +350,7 @@ namespace Postbook.Definitions
 
                 commandParameters.Add(new CommandParameter("@PARAM01", DbType.Guid, UID));
 
-                System.Data.Common.DbDataReader reader = SqlManager.GetDataReader(commandText, commandParameters);
+                reader = SqlManager.GetDataReader(commandText, commandParameters);
 
                 if (reader.HasRows)
                 {
@@ -528,6 +533,7 @@ namespace Postbook.Definitions
             }
             catch
             {
+                if (reader != null) { reader.Close(); }
                 return null;
             }
         }
