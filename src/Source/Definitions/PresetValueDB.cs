@@ -53,8 +53,8 @@ namespace Postbook.Definitions
 
                 cmdParams.Add(new CommandParameter("@PARAM01", DbType.Int32, PresetValueID));
 
-                DbDataReader dr = SqlManager.GetDataReader(cmdText, cmdParams);
-
+                using (DbDataReader dr = SqlManager.GetDataReader(cmdText, cmdParams))
+                {
                 if (dr.HasRows)
                 {
                     dr.Read();
@@ -73,6 +73,7 @@ namespace Postbook.Definitions
                     dr.Close();
 
                     return item;
+                }
                 }
 
                 throw new Exception();
