@@ -11,7 +11,8 @@
 //   [(n|max)] (text gets COLLATE NOCASE: SQL Server's default collation ignores case), INT IDENTITY(1,1) [NOT NULL]
 //   [PRIMARY KEY] -> INTEGER PRIMARY KEY AUTOINCREMENT,
 //   DATEDIFF(day, a, b), CONVERT(datetime, s, 101), RIGHT(s, n), GETDATE(), NEWID(), BACKUP/RESTORE DATABASE .. DISK = @P
-//   (file in the same folder), USE / ALTER DATABASE (nothing to do).
+//   (file in the same folder), USE / ALTER DATABASE name, also as text run by EXEC (nothing to do; like SQL Server,
+//   ALTER DATABASE takes no @variable as its name).
 // - Values: DateTime parameters are stored as sortable ISO text (DbType.Date drops the time, as SqlClient does); the
 //   reader returns each column in its declared SQL Server type (int -> Int32, bit -> Boolean, datetime -> DateTime, ...).
 using System;
@@ -52,7 +53,7 @@ namespace SqlServer
         public static string Translate(string sql)
         {
             if (string.IsNullOrEmpty(sql)) return sql;
-            if (Regex.IsMatch(sql, @"^\s*(USE|ALTER\s+DATABASE)\b", RegexOptions.IgnoreCase)) return "SELECT 0";
+            if (Regex.IsMatch(sql, @"^\s*(USE\b|ALTER\s+DATABASE\s+[^@\s]|DECLARE\s+@\w+\s+nvarchar\b.*\bN'ALTER\s+DATABASE\b)", RegexOptions.IgnoreCase | RegexOptions.Singleline)) return "SELECT 0";
             for (Match m; (m = CastWithoutLength.Match(sql)).Success; )
                 sql = sql.Substring(0, m.Index) + "CAST(substr(" + m.Groups[1].Value + ", 1, " + (m.Groups[2].Value.ToUpperInvariant() == "VARBINARY" ? 15 : 30)
                     + ") AS " + m.Groups[2].Value + "(max))" + sql.Substring(m.Index + m.Length);

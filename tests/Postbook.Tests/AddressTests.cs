@@ -182,6 +182,9 @@ namespace Postbook.Tests
             string[] mine = rows.Single(f => f[2] == name);
             Assert.Equal(new[] { "1", "True", "False" }, new[] { mine[0], mine[16], mine[17] });
             Assert.Equal(a.Remarks, mine[15]);
+            // a file written by another program may leave plain fields without qualifiers
+            string q = GlobalConfiguration.CsvQualifier, d = GlobalConfiguration.CsvDelimiter;
+            Assert.Equal(new[] { "1", "Herr", "Müller" }, Common.SplitDelimitedRow("1" + d + q + "Herr" + q + d + "Müller", d, q, true));
 
             // full import: the handler checks every row, empties T_ADDRESS, then adds each row
             List<AddressItem> items = rows.Select(ImportRow).ToList();

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,6 +133,23 @@ namespace Postbook
             cryptoStream.Close();
 
             return memoryStream.ToArray();
+        }
+
+        /// <summary>
+        /// Entfernt umschließende Textqualifizierer eines Feldes, sofern vorhanden.
+        /// </summary>
+        /// <param name="Field">Feld.</param>
+        /// <param name="Qualifier">Qualifier.</param>
+        /// <param name="IgnoreCase">IgnoreCase.</param>
+        /// <returns>Feld ohne Qualifizierer.</returns>
+        private static string UnqualifyField(string Field, string Qualifier, bool IgnoreCase)
+        {
+            if (!string.IsNullOrEmpty(Qualifier) && Field.Length >= Qualifier.Length * 2 && string.Compare(Field.Substring(0, Qualifier.Length), Qualifier, IgnoreCase) == 0 && string.Compare(Field.Substring(Field.Length - Qualifier.Length), Qualifier, IgnoreCase) == 0)
+            {
+                Field = Field.Substring(Qualifier.Length, Field.Length - Qualifier.Length * 2);
+            }
+
+            return Field;
         }
         #endregion
 
@@ -1100,10 +1118,10 @@ namespace Postbook
                 int indexEnd;
 
                 indexStart = commandText.IndexOf("CREATE VIEW", StringComparison.OrdinalIgnoreCase) + "CREATE VIEW".Length;
-                indexEnd = commandText.IndexOf("AS", StringComparison.OrdinalIgnoreCase);
+                indexEnd = new Regex(@"\bAS\b", RegexOptions.IgnoreCase).Match(commandText, indexStart).Index;
                 viewName = commandText.Substring(indexStart, indexEnd - indexStart).Replace("[", string.Empty).Replace("]", string.Empty).Trim();
 
-                indexStart = commandText.IndexOf("AS", StringComparison.OrdinalIgnoreCase) + "AS".Length;
+                indexStart = indexEnd + "AS".Length;
                 querySql = commandText.Substring(indexStart).Trim();
 
                 adoCon.Open(SqlManager.GetDefaultConnectionString(), "", "", (int)ADODB.ConnectOptionEnum.adConnectUnspecified);
@@ -1337,7 +1355,7 @@ namespace Postbook
 
                 queryUseMaster = @"USE [master]";
 
-                querySingleUser = @"ALTER DATABASE @PARAM01 SET SINGLE_USER WITH ROLLBACK IMMEDIATE";
+                querySingleUser = @"DECLARE @sql nvarchar(4000); SET @sql = N'ALTER DATABASE ' + QUOTENAME(@PARAM01) + N' SET SINGLE_USER WITH ROLLBACK IMMEDIATE'; EXEC(@sql)";
 
                 parametersSingleUser = new List<CommandParameter>();
                 parametersSingleUser.Add(new CommandParameter("@PARAM01", DbType.String, Common.GetMSSqlServerDatabaseName()));
@@ -1356,7 +1374,7 @@ namespace Postbook
                     parametersRestore.Add(new CommandParameter("@PARAM02", DbType.String, FileName));
                 }
 
-                queryMultiUser = @"ALTER DATABASE @PARAM01 SET MULTI_USER";
+                queryMultiUser = @"DECLARE @sql nvarchar(4000); SET @sql = N'ALTER DATABASE ' + QUOTENAME(@PARAM01) + N' SET MULTI_USER'; EXEC(@sql)";
 
                 parametersMultiUser = new List<CommandParameter>();
                 parametersMultiUser.Add(new CommandParameter("@PARAM01", DbType.String, Common.GetMSSqlServerDatabaseName()));
@@ -1473,7 +1491,7 @@ namespace Postbook
                 {
                     if (IsQualifier == false & !string.IsNullOrEmpty(Delimiter) & string.Compare(RowValue.Substring(i, Delimiter.Length), Delimiter, IgnoreCase) == 0)
                     {
-                        string field = RowValue.Substring(n + Qualifier.Length, i - n - Qualifier.Length * 2);
+                        string field = UnqualifyField(RowValue.Substring(n, i - n), Qualifier, IgnoreCase);
 
                         if (!string.IsNullOrEmpty(Qualifier))
                         {
@@ -1488,7 +1506,7 @@ namespace Postbook
 
             if (n < RowValue.Length)
             {
-                string field = RowValue.Substring(n + Qualifier.Length, RowValue.Length - n - Qualifier.Length * 2);
+                string field = UnqualifyField(RowValue.Substring(n), Qualifier, IgnoreCase);
 
                 field = field.Replace(Qualifier + Qualifier, Qualifier);
                 result.Add(field);
