@@ -81,7 +81,7 @@ namespace Postbook.Definitions
 
                 Parameters.Add(new CommandParameter("@PARAM01", DbType.Int16, MailItemAssignmentModeID));
 
-                DbDataReader DataReader = SqlManager.GetDataReader(Command, Parameters);
+                using (DbDataReader DataReader = SqlManager.GetDataReader(Command, Parameters))
 
                 if (DataReader.HasRows)
                 {
