@@ -81,7 +81,8 @@ namespace Postbook.Definitions
 
                 Parameters.Add(new CommandParameter("@PARAM01", DbType.Int16, MailListModeID));
 
-                DbDataReader DataReader = SqlManager.GetDataReader(Command, Parameters);
+                using (DbDataReader DataReader = SqlManager.GetDataReader(Command, Parameters))
+                {
 
                 if (DataReader.HasRows)
                 {
@@ -100,6 +101,7 @@ namespace Postbook.Definitions
                 else
                 {
                     throw new Exception();
+                }
                 }
             }
             catch
