@@ -296,7 +296,7 @@ namespace Postbook
 			if (dudMarginTop.Value.HasValue == true) {
 				if (dudMarginBottom.Value.HasValue == true) {
 					double _smallestHeight = dudMarginTop.Value.Value + dudMarginBottom.Value.Value;
-					if (dudLabelHeight.Value.Value < _smallestHeight) { dudLabelHeight.Value = _smallestHeight; }
+					if (dudLabelHeight.Value.HasValue == true && dudLabelHeight.Value.Value < _smallestHeight) { dudLabelHeight.Value = _smallestHeight; }
 				}
 			}
 			InvalidateVisual();
@@ -308,7 +308,7 @@ namespace Postbook
 			if (dudMarginLeft.Value.HasValue == true) {
 				if (dudMarginRight.Value.HasValue == true) {
 					double _smallestWidth = dudMarginLeft.Value.Value + dudMarginRight.Value.Value;
-					if (dudLabelWidth.Value.Value < _smallestWidth) { dudLabelWidth.Value = _smallestWidth; }
+					if (dudLabelWidth.Value.HasValue == true && dudLabelWidth.Value.Value < _smallestWidth) { dudLabelWidth.Value = _smallestWidth; }
 				}
 			}
 			InvalidateVisual();
@@ -320,7 +320,7 @@ namespace Postbook
 			if (dudLabelHeight.Value.HasValue == true) {
 				if (dudMarginTop.Value.HasValue == true) {
 					double _maximumMarginBottom = dudLabelHeight.Value.Value - dudMarginTop.Value.Value;
-					if (dudMarginBottom.Value.Value > _maximumMarginBottom) { dudMarginBottom.Value = _maximumMarginBottom; }
+					if (dudMarginBottom.Value.HasValue == true && dudMarginBottom.Value.Value > _maximumMarginBottom) { dudMarginBottom.Value = _maximumMarginBottom; }
 				}
 			}
 			InvalidateVisual();
@@ -332,7 +332,7 @@ namespace Postbook
 			if (dudLabelWidth.Value.HasValue == true) {
 				if (dudMarginRight.Value.HasValue == true) {
 					double _maximumMarginLeft = dudLabelWidth.Value.Value - dudMarginRight.Value.Value;
-					if (dudMarginLeft.Value.Value > _maximumMarginLeft) { dudMarginLeft.Value = _maximumMarginLeft; }
+					if (dudMarginLeft.Value.HasValue == true && dudMarginLeft.Value.Value > _maximumMarginLeft) { dudMarginLeft.Value = _maximumMarginLeft; }
 				}
 			}
 			InvalidateVisual();
@@ -344,7 +344,7 @@ namespace Postbook
 			if (dudLabelWidth.Value.HasValue == true) {
 				if (dudMarginLeft.Value.HasValue == true) {
 					double _maximumMarginRight = dudLabelWidth.Value.Value - dudMarginLeft.Value.Value;
-					if (dudMarginRight.Value.Value > _maximumMarginRight) { dudMarginRight.Value = _maximumMarginRight; }
+					if (dudMarginRight.Value.HasValue == true && dudMarginRight.Value.Value > _maximumMarginRight) { dudMarginRight.Value = _maximumMarginRight; }
 				}
 			}
 			InvalidateVisual();
@@ -356,7 +356,7 @@ namespace Postbook
 			if (dudLabelHeight.Value.HasValue == true) {
 				if (dudMarginBottom.Value.HasValue == true) {
 					double _maximumMarginTop = dudLabelHeight.Value.Value - dudMarginBottom.Value.Value;
-					if (dudMarginTop.Value.Value > _maximumMarginTop) { dudMarginTop.Value = _maximumMarginTop; }
+					if (dudMarginTop.Value.HasValue == true && dudMarginTop.Value.Value > _maximumMarginTop) { dudMarginTop.Value = _maximumMarginTop; }
 				}
 			}
 			InvalidateVisual();
