@@ -66,7 +66,7 @@ namespace Postbook.Definitions
 
                 commandParameters.Add(new CommandParameter("@PARAM01", DbType.Int32, PresetSubjectID));
 
-                System.Data.Common.DbDataReader reader = SqlManager.GetDataReader(commandText, commandParameters);
+                using (System.Data.Common.DbDataReader reader = SqlManager.GetDataReader(commandText, commandParameters))
 
                 if (reader.HasRows)
                 {

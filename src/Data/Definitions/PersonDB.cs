@@ -220,7 +220,7 @@ namespace Postbook.Definitions
 
                 p.Add(new CommandParameter("@PARAM01", DbType.Int32, PersonID));
                 
-                var dataReader = SqlManager.GetDataReader(comStr, p);
+                using (var dataReader = SqlManager.GetDataReader(comStr, p))
 
                 if (dataReader.HasRows)
                 {

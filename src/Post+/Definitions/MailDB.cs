@@ -198,7 +198,7 @@ namespace Postbook.Definitions
                 const string CommandText_ = "SELECT * FROM T_MAIL WHERE MAILID = @PARAM01";
                 Parameters_.Add(new CommandParameter("@PARAM01", DbType.Int32, MailID));
 
-                var DataReader_ = SqlManager.GetDataReader(CommandText_, Parameters_);
+                using (var DataReader_ = SqlManager.GetDataReader(CommandText_, Parameters_))
 
                 if (DataReader_.HasRows)
                 {

@@ -500,7 +500,7 @@ namespace Postbook.Configuration
                 commandParameters.Add(new CommandParameter("@PARAM01", DbType.Int32, PersonID));
 
                 // get data reader
-                var reader = SqlManager.GetDataReader(queryString, commandParameters);
+                using (var reader = SqlManager.GetDataReader(queryString, commandParameters))
 
                 if (reader.HasRows)
                 {

@@ -20,7 +20,7 @@ namespace Postbook.Definitions
 
                 cmdParams.Add(new CommandParameter("@PARAM01", DbType.Int32, SalutationID));
 
-                DbDataReader dr = SqlManager.GetDataReader(cmdText, cmdParams);
+                using (DbDataReader dr = SqlManager.GetDataReader(cmdText, cmdParams))
 
                 if (dr.HasRows)
                 {

@@ -192,7 +192,7 @@ namespace Postbook.Definitions
 				#endregion
 				
 				// DataReader anfordern
-				DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList);
+				using (DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList))
 				
 				// DataReader pruefen
 				if (dataReader.HasRows)
@@ -258,7 +258,7 @@ namespace Postbook.Definitions
 				#endregion
 				
 				// DataReader anfordern
-				DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList);
+				using (DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList))
 				
 				// DataReader pruefen
 				if (dataReader.HasRows)

@@ -220,7 +220,7 @@ namespace Postbook.Definitions
 				#endregion
 				
 				// DataReader anfordern
-				DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList);
+				using (DbDataReader dataReader = SqlManager.GetDataReader(commandText, commandParameterList))
 				
 				// DataReader pruefen
 				if (dataReader.HasRows)

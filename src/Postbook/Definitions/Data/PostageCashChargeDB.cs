@@ -55,7 +55,7 @@ namespace Postbook.Definitions {
         string sqlString = "SELECT * FROM T_POSTAGE_CASH_CHARGE WHERE POSTAGE_CASH_CHARGEID = @PARAM01";
         parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, PostageCashChargeID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters);
+        using (DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters))
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();

@@ -54,7 +54,7 @@ namespace Postbook.Definitions {
         string sqlString = "SELECT * FROM T_POSTAGE WHERE POSTAGEID = @PARAM01";
         parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int32, PostageID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters);
+        using (DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, parameters))
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();

@@ -16,7 +16,7 @@ namespace Postbook.Definitions {
         string sqlString = "SELECT * FROM T_PRESET WHERE PRESETID = @PARAM01";
         Parameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Int16, PresetID));
 
-        DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, Parameters);
+        using (DbDataReader dbDataReader = SqlManager.GetDataReader(sqlString, Parameters))
 
         if (dbDataReader.HasRows) {
           dbDataReader.Read();
