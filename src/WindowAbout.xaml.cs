@@ -94,15 +94,15 @@ namespace Postbook
             try 
             {
                 // Build string
-                var stringBuilder = string.Empty;
+                var text = string.Empty;
                 foreach (var item in oDictionary)
                 {
-                    stringBuilder += $"{item.Key}: {item.Value}{Environment.NewLine}";
+                    text += $"{item.Key}: {item.Value}{Environment.NewLine}";
                 }
 
                 // Copy string to clipboard
                 Clipboard.Clear();
-                Clipboard.SetData(DataFormats.Text, stringBuilder);
+                Clipboard.SetData(DataFormats.Text, text);
 
                 TaskDialog.ShowInformation(Properties.Resources.MessageText109, Properties.Resources.MessageText110);
             }
@@ -122,18 +122,17 @@ namespace Postbook
                 saveFileDialog.DefaultExt = "txt";
                 saveFileDialog.FileName = "postbuch.txt";
                 saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                var saveDialogResult = saveFileDialog.ShowDialog();
-                if (saveDialogResult.Value)
+                if (saveFileDialog.ShowDialog().Value)
                 {
                     // Build string
-                    var stringBuilder = string.Empty;
+                    var text = string.Empty;
                     foreach (var item in oDictionary)
                     {
-                        stringBuilder += $"{item.Key}: {item.Value}{Environment.NewLine}";
+                        text += $"{item.Key}: {item.Value}{Environment.NewLine}";
                     }
 
                     // Write string to file
-                    File.WriteAllText(saveFileDialog.FileName, stringBuilder);
+                    File.WriteAllText(saveFileDialog.FileName, text);
 
                     TaskDialog.ShowInformation(Properties.Resources.MessageText058);
                 }
@@ -155,7 +154,7 @@ namespace Postbook
             try
             {
                 // Open URI
-                var processStartInfo = new Process
+                var process = new Process
                 {
                     StartInfo =
                     {
@@ -164,7 +163,7 @@ namespace Postbook
                         UseShellExecute = true
                     }
                 };
-                processStartInfo.Start();
+                process.Start();
             }
             catch (Exception ex)
             {

@@ -118,8 +118,8 @@ namespace Postbook.Configuration
                 XmlDocument xmlDoc_source = new XmlDocument();
                 xmlDoc_source.Load(oldIniSourcePathAndFileName);
                 oldPathDocuments = xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/PathDocuments").InnerText;
-                string var_sqlManagerConnectionString = SqlManager.UnmaskConnectionString(xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/SqlManager_ConnectionString").InnerText);
-                oldMdbFilePathAndName = var_sqlManagerConnectionString.Substring(var_sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).Substring(0, var_sqlManagerConnectionString.Substring(var_sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).IndexOf(";")).Trim();
+                string sqlManagerConnectionString = SqlManager.UnmaskConnectionString(xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/SqlManager_ConnectionString").InnerText);
+                oldMdbFilePathAndName = sqlManagerConnectionString.Substring(sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).Substring(0, sqlManagerConnectionString.Substring(sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).IndexOf(";")).Trim();
             }
             catch
             {
@@ -202,8 +202,8 @@ namespace Postbook.Configuration
                 XmlDocument xmlDoc_source = new XmlDocument();
                 xmlDoc_source.Load(Path.Combine(Common.GetApplicationDataPath(), Item.FileName));
                 pathDocuments = xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/PathDocuments").InnerText;
-                string var_sqlManagerConnectionString = SqlManager.UnmaskConnectionString(xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/SqlManager_ConnectionString").InnerText);
-                mdbFilePathAndName = var_sqlManagerConnectionString.Substring(var_sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).Substring(0, var_sqlManagerConnectionString.Substring(var_sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).IndexOf(";")).Trim();
+                string sqlManagerConnectionString = SqlManager.UnmaskConnectionString(xmlDoc_source.DocumentElement.SelectSingleNode("/LocalConfiguration/SqlManager_ConnectionString").InnerText);
+                mdbFilePathAndName = sqlManagerConnectionString.Substring(sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).Substring(0, sqlManagerConnectionString.Substring(sqlManagerConnectionString.IndexOf("Data Source=", StringComparison.OrdinalIgnoreCase) + "Data Source=".Length).IndexOf(";")).Trim();
             }
             catch
             {

@@ -215,7 +215,7 @@ namespace Postbook.Definitions
 
 		public static Int32 GetItemsCount(bool? Hidden = null)
 		{
-			Int32 items = -1;
+			Int32 count = -1;
 
 			try
 			{
@@ -228,14 +228,14 @@ namespace Postbook.Definitions
 					CommandParameters.Add(new CommandParameter("@PARAM01", System.Data.DbType.Boolean, Hidden));
 				}
 
-				items = Convert.ToInt32(SqlManager.GetScalarCommandResult(sqlCommandText, CommandParameters));
+				count = Convert.ToInt32(SqlManager.GetScalarCommandResult(sqlCommandText, CommandParameters));
 			}
 			catch
 			{
-				// return items anyway in case of any error.
+				// return count anyway in case of any error.
 			}
 
-			return items;
+			return count;
 		}
 
 		public static int GetLatestDepartmentID()

@@ -64,10 +64,10 @@ namespace Postbook {
                         throw new Exception();
                     }
 
-                    var DateEntry = new DateTime(Item.Created.Value.Year, Item.Created.Value.Month, Item.Created.Value.Day);
+                    var DateCreated = new DateTime(Item.Created.Value.Year, Item.Created.Value.Month, Item.Created.Value.Day);
                     var DateNow = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
 
-                    if (DateTime.Compare(DateEntry.AddDays(GlobalConfiguration.DaysMailEditing), DateNow) >= 0) {
+                    if (DateTime.Compare(DateCreated.AddDays(GlobalConfiguration.DaysMailEditing), DateNow) >= 0) {
                         WindowMailItem Window = new WindowMailItem(this);
                         Window.Owner = this;
                         Window.WindowMode = WindowMailItemMode.SentEdit;
@@ -152,14 +152,14 @@ namespace Postbook {
                     var PrintDialog = new System.Windows.Controls.PrintDialog();
                     PrintDialog.PrintQueue = new PrintQueue(new PrintServer(), DefaultPrinterName);
 
-                    // VisualCollection-Objekt als Druckformat anlegen und Größe auf druckbaren Bereich des angegebenen Druckformats setzen
-                    var VisualCollection = new FixedDocument();
-                    VisualCollection.DocumentPaginator.PageSize = new Size(PrintDialog.PrintableAreaWidth, PrintDialog.PrintableAreaHeight);
+                    // FixedDocument-Objekt als Druckformat anlegen und Größe auf druckbaren Bereich des angegebenen Druckformats setzen
+                    var Document = new FixedDocument();
+                    Document.DocumentPaginator.PageSize = new Size(PrintDialog.PrintableAreaWidth, PrintDialog.PrintableAreaHeight);
 
-                    // PageContent-Optionen auf Druckformat setzen
-                    var PageContent = new FixedPage();
-                    PageContent.Height = VisualCollection.DocumentPaginator.PageSize.Height;
-                    PageContent.Width = VisualCollection.DocumentPaginator.PageSize.Width;
+                    // FixedPage-Optionen auf Druckformat setzen
+                    var FixedPage = new FixedPage();
+                    FixedPage.Height = Document.DocumentPaginator.PageSize.Height;
+                    FixedPage.Width = Document.DocumentPaginator.PageSize.Width;
 
                     // Berechnen der Druckbereichsbreite und -höhe
                     double PrintAreaWidth = Width - MarginLeft - MarginRight;
@@ -180,16 +180,16 @@ namespace Postbook {
                         TextBlock.Margin = new Thickness(MarginLeft, MarginTop, 0d, 0d);
                         TextBlock.Text = Label;
                         TextBlock.Width = PrintAreaWidth;
-                        PageContent.Children.Add(TextBlock);
+                        FixedPage.Children.Add(TextBlock);
                     }
 
                     // PageContent zum Dokument hinzufügen
-                    var Page = new PageContent();
-                    ((IAddChild)(Page)).AddChild(PageContent);
-                    VisualCollection.Pages.Add(Page);
+                    var PageContent = new PageContent();
+                    ((IAddChild)(PageContent)).AddChild(FixedPage);
+                    Document.Pages.Add(PageContent);
 
                     // Dokument drucken
-                    PrintDialog.PrintDocument(VisualCollection.DocumentPaginator, PrintoutJobName);
+                    PrintDialog.PrintDocument(Document.DocumentPaginator, PrintoutJobName);
                 }
             }
             catch (Exception ExceptionObject) {
@@ -303,8 +303,8 @@ namespace Postbook {
                             // Datenquelle anlegen
                             var DataSource = new List<MailItem>();
                             DataSource.Add(Item);
-                            var Remote = new ReportDataSource("MailItem", DataSource);
-                            DetailViewWindow.reportViewer1.LocalReport.DataSources.Add(Remote);
+                            var MailItemDataSource = new ReportDataSource("MailItem", DataSource);
+                            DetailViewWindow.reportViewer1.LocalReport.DataSources.Add(MailItemDataSource);
 
                             // Berichtparameter anlegen
                             var RecipientsList = string.Empty;
@@ -604,7 +604,7 @@ namespace Postbook {
                         }
 
                         // AdressDB leeren
-                        var Clear = SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS");
+                        SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS");
 
                         // Zwischenspeicher in AdressDB einfügen
                         foreach (AddressItem Item in AddressList) {

@@ -430,7 +430,7 @@ namespace Postbook.Definitions
         {
             get
             {
-                ReturnValue ReturnValue = ReturnValue.NoError;
+                ReturnValue returnValue = ReturnValue.NoError;
 
 
                 //Check for empty required fields
@@ -441,12 +441,12 @@ namespace Postbook.Definitions
                     this.toPersonID == 0 ||
                     !this.redirectionDate.HasValue)
                 {
-                    ReturnValue = ReturnValue.RequiredFieldEmpty;
+                    returnValue = ReturnValue.RequiredFieldEmpty;
                 }
 
 
                 //Return the result of the validation
-                return ReturnValue;
+                return returnValue;
             }
         }
 

@@ -94,8 +94,8 @@ namespace Postbook
                     windowReport.reportViewer1.LocalReport.EnableHyperlinks = true;
                     windowReport.reportViewer1.LocalReport.ReportPath = Path.Combine(Common.GetApplicationPath(), @"Templates\Reports\StatusberichtPosteinUndAusgang.rdlc");
 
-                    IList<InboxSentStatusItem> inboxOutboxItem = InboxSentStatusDB.GetItems(this.dpDateFrom.SelectedDate, this.dpDateTo.SelectedDate, -1);
-                    ReportDataSource reportDataSource = new ReportDataSource("InboxSentStatusItem", inboxOutboxItem);
+                    IList<InboxSentStatusItem> inboxSentStatusItems = InboxSentStatusDB.GetItems(this.dpDateFrom.SelectedDate, this.dpDateTo.SelectedDate, -1);
+                    ReportDataSource reportDataSource = new ReportDataSource("InboxSentStatusItem", inboxSentStatusItems);
                     windowReport.reportViewer1.LocalReport.DataSources.Add(reportDataSource);
                     ReportParameter rp0 = new ReportParameter("DateFromString", this.dpDateFrom.SelectedDate.Value.ToShortDateString());
                     ReportParameter rp1 = new ReportParameter("DateToString", this.dpDateTo.SelectedDate.Value.ToShortDateString());

@@ -397,34 +397,34 @@ namespace Postbook
 
 				if (TaskDialog.ShowQuestion(messageText, string.Empty, MessageBoxResult.Yes) == MessageBoxResult.Yes)
 				{
-					int? selectedAgencyPersonId = null;
-					int selectedInbox = 0;
-					int selectedInboxUser = 0;
+					int? agencyPersonID = null;
+					int archivedMailCount = 0;
+					int archivedCopyCount = 0;
 
 					if (Configuration.GlobalConfiguration.ReferToPerson)
 					{
-						selectedAgencyPersonId = Configuration.UserConfiguration.AgencyPersonID;
+						agencyPersonID = Configuration.UserConfiguration.AgencyPersonID;
 					}
 
-					selectedInbox = Definitions.MailDB.GetAutoArchivingResult(Definitions.Mode.Inbox, selectedAgencyPersonId);
+					archivedMailCount = Definitions.MailDB.GetAutoArchivingResult(Definitions.Mode.Inbox, agencyPersonID);
 
-					if (selectedInbox < 0)
+					if (archivedMailCount < 0)
 					{
 						throw new Exception();
 					}
 
 					if (Configuration.GlobalConfiguration.ReferToPerson)
 					{
-						selectedInboxUser = Definitions.CarbonCopyDB.GetAutoArchivingResult(Definitions.Mode.Inbox, selectedAgencyPersonId.Value);
+						archivedCopyCount = Definitions.CarbonCopyDB.GetAutoArchivingResult(Definitions.Mode.Inbox, agencyPersonID.Value);
 
-						if (selectedInboxUser < 0)
+						if (archivedCopyCount < 0)
 						{
 							throw new Exception();
 						}
 					}
 
 					WindowMailList_Init(sender);
-					TaskDialog.ShowInformation(string.Format("{0} {1}", Properties.Resources.MessageText039, (selectedInbox + selectedInboxUser).ToString()), string.Empty, false);
+					TaskDialog.ShowInformation(string.Format("{0} {1}", Properties.Resources.MessageText039, (archivedMailCount + archivedCopyCount).ToString()), string.Empty, false);
 				}
 			}
 			catch (Exception exc)

@@ -453,20 +453,20 @@ namespace Postbook
                                 {
                                     if (int.TryParse(row[ordinal].ToString(), out int tempID))
                                     {
-                                        string postfix = string.Empty;
+                                        string prefix = string.Empty;
                                         if (mode != null)
                                         {
                                             switch (mode)
                                             {
                                                 case Mode.Inbox:
-                                                    postfix = GlobalConfiguration.PrefixInboxID;
+                                                    prefix = GlobalConfiguration.PrefixInboxID;
                                                     break;
                                                 case Mode.Sent:
-                                                    postfix = GlobalConfiguration.PrefixSentID;
+                                                    prefix = GlobalConfiguration.PrefixSentID;
                                                     break;
                                             }
                                         }
-                                        value = postfix + tempID.ToString(GlobalConfiguration.InboxSentIDFormatString);
+                                        value = prefix + tempID.ToString(GlobalConfiguration.InboxSentIDFormatString);
                                     }
                                     else
                                     {
@@ -477,20 +477,20 @@ namespace Postbook
                                 {
                                     if (int.TryParse(row[ordinal].ToString(), out int tempID))
                                     {
-                                        string postfix = string.Empty;
+                                        string prefix = string.Empty;
                                         if (mode != null)
                                         {
                                             switch (mode)
                                             {
                                                 case Mode.Inbox:
-                                                    postfix = GlobalConfiguration.PrefixSentID;
+                                                    prefix = GlobalConfiguration.PrefixSentID;
                                                     break;
                                                 case Mode.Sent:
-                                                    postfix = GlobalConfiguration.PrefixInboxID;
+                                                    prefix = GlobalConfiguration.PrefixInboxID;
                                                     break;
                                             }
                                         }
-                                        value = postfix + tempID.ToString(GlobalConfiguration.InboxSentIDFormatString);
+                                        value = prefix + tempID.ToString(GlobalConfiguration.InboxSentIDFormatString);
                                     }
                                     else
                                     {

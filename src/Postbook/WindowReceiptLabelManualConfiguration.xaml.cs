@@ -285,12 +285,12 @@ namespace Postbook
             {
                 try
                 {
-                    var intLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
-                    var intLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
-                    var intLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
-                    var intLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
-                    var intLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
-                    var intLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
+                    var dblLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
+                    var dblLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
+                    var dblLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
+                    var dblLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
+                    var dblLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
+                    var dblLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
                     var strJobDescription = "Postbuch Eingangsbeleg " + ((double)dudLabelWidth.Value).ToString("N1") + " mm x " + ((double)dudLabelHeight.Value).ToString("N1") + " mm";
                     var printDialog = new PrintDialog();
                     printDialog.PrintQueue = new PrintQueue(new PrintServer(), cboLabelPrinterName.SelectedValue.ToString());
@@ -299,39 +299,39 @@ namespace Postbook
                     var fixedPage1 = new FixedPage();
                     fixedPage1.Height = fixedDoc.DocumentPaginator.PageSize.Height;
                     fixedPage1.Width = fixedDoc.DocumentPaginator.PageSize.Width;
-                    var intLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
-                    var intLabelFont1Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
-                    var intLabelFont1Height = Math.Min(intLabelFont1LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom);
+                    var dblLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
+                    var dblLabelFont1Width = dblLabelWidth - dblLabelMarginLeft - dblLabelMarginRight;
+                    var dblLabelFont1Height = Math.Min(dblLabelFont1LineSpace, dblLabelHeight - dblLabelMarginTop - dblLabelMarginBottom);
 
-                    if (intLabelFont1Width > 0 && intLabelFont1Height > 0)
+                    if (dblLabelFont1Width > 0 && dblLabelFont1Height > 0)
                     {
                         var textBlock1 = new TextBlock();
                         if (LocalConfiguration.DebugMode) { textBlock1.Background = Brushes.LightGray; }
                         textBlock1.FontFamily = new FontFamily(cboFont1Name.SelectedValue.ToString());
                         textBlock1.FontSize = Common.ConvertPointToPixel((int)iudFont1Size.Value);
-                        textBlock1.Height = intLabelFont1Height;
-                        textBlock1.Margin = new Thickness(intLabelMarginLeft, intLabelMarginTop, 0, 0);
+                        textBlock1.Height = dblLabelFont1Height;
+                        textBlock1.Margin = new Thickness(dblLabelMarginLeft, dblLabelMarginTop, 0, 0);
                         textBlock1.Text = txtFont1TextQualifier.Text + labelLine1Text + txtFont1TextQualifier.Text;
                         textBlock1.TextAlignment = TextAlignment.Center;
-                        textBlock1.Width = intLabelFont1Width;
+                        textBlock1.Width = dblLabelFont1Width;
                         fixedPage1.Children.Add(textBlock1);
                     }
 
-                    var intLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
-                    var intLabelFont2Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
-                    var intLabelFont2Height = Math.Min(intLabelFont2LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom - intLabelFont1Height - intLabelFont2LineSpace * 0.5);
+                    var dblLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
+                    var dblLabelFont2Width = dblLabelWidth - dblLabelMarginLeft - dblLabelMarginRight;
+                    var dblLabelFont2Height = Math.Min(dblLabelFont2LineSpace, dblLabelHeight - dblLabelMarginTop - dblLabelMarginBottom - dblLabelFont1Height - dblLabelFont2LineSpace * 0.5);
 
-                    if (intLabelFont2Width > 0 && intLabelFont2Height > 0)
+                    if (dblLabelFont2Width > 0 && dblLabelFont2Height > 0)
                     {
                         var textBlock2 = new TextBlock();
                         if (LocalConfiguration.DebugMode) { textBlock2.Background = Brushes.LightGray; }
                         textBlock2.FontFamily = new FontFamily(cboFont2Name.SelectedValue.ToString());
                         textBlock2.FontSize = Common.ConvertPointToPixel((int)iudFont2Size.Value);
-                        textBlock2.Height = intLabelFont2Height;
-                        textBlock2.Margin = new Thickness(intLabelMarginLeft, intLabelMarginTop + intLabelFont1Height + intLabelFont2LineSpace * 0.5, 0, 0);
+                        textBlock2.Height = dblLabelFont2Height;
+                        textBlock2.Margin = new Thickness(dblLabelMarginLeft, dblLabelMarginTop + dblLabelFont1Height + dblLabelFont2LineSpace * 0.5, 0, 0);
                         textBlock2.Text = labelLine2Text;
                         textBlock2.TextAlignment = TextAlignment.Center;
-                        textBlock2.Width = intLabelFont2Width;
+                        textBlock2.Width = dblLabelFont2Width;
                         fixedPage1.Children.Add(textBlock2);
                     }
 
@@ -509,58 +509,58 @@ namespace Postbook
             try
             {
                 // Etikettendimension
-                var intLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
-                var intLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
-                var intLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
-                var intLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
-                var intLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
-                var intLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
+                var dblLabelWidth = Common.ConvertMmToDip((double)dudLabelWidth.Value);
+                var dblLabelHeight = Common.ConvertMmToDip((double)dudLabelHeight.Value);
+                var dblLabelMarginTop = Common.ConvertMmToDip((double)dudMarginTop.Value);
+                var dblLabelMarginRight = Common.ConvertMmToDip((double)dudMarginRight.Value);
+                var dblLabelMarginBottom = Common.ConvertMmToDip((double)dudMarginBottom.Value);
+                var dblLabelMarginLeft = Common.ConvertMmToDip((double)dudMarginLeft.Value);
 
                 // Vorschau der Dimension
-                rectPreview1.Height = intLabelHeight;
-                rectPreview1.Width = intLabelWidth;
-                rectPreview2.Height = intLabelHeight - intLabelMarginTop - intLabelMarginBottom;
-                rectPreview2.Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
-                Canvas.SetLeft(rectPreview2, intLabelMarginLeft);
-                Canvas.SetTop(rectPreview2, intLabelMarginTop);
+                rectPreview1.Height = dblLabelHeight;
+                rectPreview1.Width = dblLabelWidth;
+                rectPreview2.Height = dblLabelHeight - dblLabelMarginTop - dblLabelMarginBottom;
+                rectPreview2.Width = dblLabelWidth - dblLabelMarginLeft - dblLabelMarginRight;
+                Canvas.SetLeft(rectPreview2, dblLabelMarginLeft);
+                Canvas.SetTop(rectPreview2, dblLabelMarginTop);
 
                 // Vorschau vom Text
-                var intLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
-                var intLabelFont1Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
-                var intLabelFont1Height = Math.Min(intLabelFont1LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom);
+                var dblLabelFont1LineSpace = Math.Ceiling(new FontFamily(cboFont1Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont1Size.Value));
+                var dblLabelFont1Width = dblLabelWidth - dblLabelMarginLeft - dblLabelMarginRight;
+                var dblLabelFont1Height = Math.Min(dblLabelFont1LineSpace, dblLabelHeight - dblLabelMarginTop - dblLabelMarginBottom);
 
-                if (intLabelFont1Width > 0 && intLabelFont1Height > 0)
+                if (dblLabelFont1Width > 0 && dblLabelFont1Height > 0)
                 {
                     if (LocalConfiguration.DebugMode) { tbPreview1.Background = Brushes.LightGray; }
                     tbPreview1.FontFamily = new FontFamily(cboFont1Name.SelectedValue.ToString());
                     tbPreview1.FontSize = Common.ConvertPointToPixel((int)iudFont1Size.Value);
-                    tbPreview1.Height = intLabelFont1Height;
+                    tbPreview1.Height = dblLabelFont1Height;
                     tbPreview1.Text = txtFont1TextQualifier.Text + labelLine1Text + txtFont1TextQualifier.Text;
                     tbPreview1.Visibility = Visibility.Visible;
-                    tbPreview1.Width = intLabelFont1Width;
-                    Canvas.SetLeft(tbPreview1, intLabelMarginLeft);
-                    Canvas.SetTop(tbPreview1, intLabelMarginTop);
+                    tbPreview1.Width = dblLabelFont1Width;
+                    Canvas.SetLeft(tbPreview1, dblLabelMarginLeft);
+                    Canvas.SetTop(tbPreview1, dblLabelMarginTop);
                 }
                 else
                 {
                     tbPreview1.Visibility = Visibility.Hidden;
                 }
 
-                var intLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
-                var intLabelFont2Width = intLabelWidth - intLabelMarginLeft - intLabelMarginRight;
-                var intLabelFont2Height = Math.Min(intLabelFont2LineSpace, intLabelHeight - intLabelMarginTop - intLabelMarginBottom - intLabelFont1Height - intLabelFont2LineSpace * 0.5);
+                var dblLabelFont2LineSpace = Math.Ceiling(new FontFamily(cboFont2Name.SelectedValue.ToString()).LineSpacing * Common.ConvertPointToPixel((int)iudFont2Size.Value));
+                var dblLabelFont2Width = dblLabelWidth - dblLabelMarginLeft - dblLabelMarginRight;
+                var dblLabelFont2Height = Math.Min(dblLabelFont2LineSpace, dblLabelHeight - dblLabelMarginTop - dblLabelMarginBottom - dblLabelFont1Height - dblLabelFont2LineSpace * 0.5);
 
-                if (intLabelFont2Width > 0 && intLabelFont2Height > 0)
+                if (dblLabelFont2Width > 0 && dblLabelFont2Height > 0)
                 {
                     if (LocalConfiguration.DebugMode) { tbPreview2.Background = Brushes.LightGray; }
                     tbPreview2.FontFamily = new FontFamily(cboFont2Name.SelectedValue.ToString());
                     tbPreview2.FontSize = Common.ConvertPointToPixel((int)iudFont2Size.Value);
-                    tbPreview2.Height = intLabelFont2Height;
+                    tbPreview2.Height = dblLabelFont2Height;
                     tbPreview2.Text = labelLine2Text;
                     tbPreview2.Visibility = Visibility.Visible;
-                    tbPreview2.Width = intLabelFont2Width;
-                    Canvas.SetLeft(tbPreview2, intLabelMarginLeft);
-                    Canvas.SetTop(tbPreview2, intLabelMarginTop + intLabelFont1Height + intLabelFont2LineSpace * 0.5);
+                    tbPreview2.Width = dblLabelFont2Width;
+                    Canvas.SetLeft(tbPreview2, dblLabelMarginLeft);
+                    Canvas.SetTop(tbPreview2, dblLabelMarginTop + dblLabelFont1Height + dblLabelFont2LineSpace * 0.5);
                 }
                 else
                 {

@@ -229,15 +229,15 @@ namespace Postbook
                             else
                             {
                                 string text = ((TextBox)control).Text;
-                                Type nullableType = Nullable.GetUnderlyingType(property.PropertyType);
+                                Type underlyingType = Nullable.GetUnderlyingType(property.PropertyType);
 
-                                if (nullableType != null && text.Trim() == string.Empty)
+                                if (underlyingType != null && text.Trim() == string.Empty)
                                 {
                                     fieldValues.Add(property, null);
                                 }
                                 else
                                 {
-                                    fieldValues.Add(property, Convert.ChangeType(text, nullableType ?? property.PropertyType));
+                                    fieldValues.Add(property, Convert.ChangeType(text, underlyingType ?? property.PropertyType));
                                 }
                             }
                         }

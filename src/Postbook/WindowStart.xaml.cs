@@ -44,9 +44,9 @@ namespace Postbook
                 tbStatus.Text = Postbook.Properties.Resources.MessageText060; Common.DoEvents();
 
                 string localConfigurationFilename = string.Empty;
-                Dictionary<string, string> commadLineArgs = Common.GetCommandLineArgs(true);
-                if (commadLineArgs.ContainsKey("LocalConfiguration".ToLower()))
-                    localConfigurationFilename = commadLineArgs["LocalConfiguration".ToLower()];
+                Dictionary<string, string> commandLineArgs = Common.GetCommandLineArgs(true);
+                if (commandLineArgs.ContainsKey("LocalConfiguration".ToLower()))
+                    localConfigurationFilename = commandLineArgs["LocalConfiguration".ToLower()];
 
                 List<ClientItem> clientItems = ClientDB.GetItems();
                 if (localConfigurationFilename == string.Empty && clientItems.Count() > 1)

@@ -313,19 +313,19 @@ namespace Postbook
 
         if(SelectedValue != null)
         {
-          var itemValidFound = -1;
+          var indexOfSelectedItem = -1;
 
           for (var i = 0; i < dataGrid1.Items.Count; i++)
           {
             if (((IBasicItem)dataGrid1.Items[i]).ID == SelectedValue.ToString())
             {
-              itemValidFound = i;
+              indexOfSelectedItem = i;
               
               break;
             }
           }
 
-          if (itemValidFound != -1)
+          if (indexOfSelectedItem != -1)
           {
             dataGrid1.SelectedValue = SelectedValue.Value;
             dataGrid1.ScrollIntoView(dataGrid1.SelectedItem);

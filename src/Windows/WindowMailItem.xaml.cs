@@ -160,10 +160,10 @@ namespace Postbook
                 Title = Common.GetWindowTitle();
                 lblRelatedFriendlyID.Content = GlobalConfiguration.NoValueString;
 
-                ComboBoxItem comboBoxItem_0 = new ComboBoxItem();
-                comboBoxItem_0.Content = Properties.Resources.TextNoSelection;
-                comboBoxItem_0.Tag = string.Empty;
-                cboSalutation.Items.Add(comboBoxItem_0);
+                ComboBoxItem salutationItemDefault = new ComboBoxItem();
+                salutationItemDefault.Content = Properties.Resources.TextNoSelection;
+                salutationItemDefault.Tag = string.Empty;
+                cboSalutation.Items.Add(salutationItemDefault);
                 foreach (SalutationItem salutationItem_ in SalutationDB.GetItems())
                 {
                     ComboBoxItem comboBoxItem_ = new ComboBoxItem();
@@ -185,22 +185,22 @@ namespace Postbook
                     cboCountry.Items.Add(comboBoxItem);
                 }
 
-                List<IBasicItem> list_1 = MediumDB.GetItems();
-                list_1.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
-                cboMedium.ItemsSource = list_1;
+                List<IBasicItem> mediumItems = MediumDB.GetItems();
+                mediumItems.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
+                cboMedium.ItemsSource = mediumItems;
                 cboMedium.SelectedValue = string.Empty;
                 lblRequiredFieldMarkerMedium.Visibility = Common.GetVisibility(GlobalConfiguration.EnforceMedium, false);
 
                 dpEntryDate.DisplayDateStart = new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_0 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 0) : currentDate;
-                btnEntryDateSuggest1.Content = dateTime_0.ToString("dd.MM.");
-                btnEntryDateSuggest1.IsEnabled = dateTime_0 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_1 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 1) : currentDate.AddDays(-1);
-                btnEntryDateSuggest2.Content = dateTime_1.ToString("dd.MM.");
-                btnEntryDateSuggest2.IsEnabled = dateTime_1 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_2 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 2) : currentDate.AddDays(-2);
-                btnEntryDateSuggest3.Content = dateTime_2.ToString("dd.MM.");
-                btnEntryDateSuggest3.IsEnabled = dateTime_2 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime entryDateSuggestion1 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 0) : currentDate;
+                btnEntryDateSuggest1.Content = entryDateSuggestion1.ToString("dd.MM.");
+                btnEntryDateSuggest1.IsEnabled = entryDateSuggestion1 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime entryDateSuggestion2 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 1) : currentDate.AddDays(-1);
+                btnEntryDateSuggest2.Content = entryDateSuggestion2.ToString("dd.MM.");
+                btnEntryDateSuggest2.IsEnabled = entryDateSuggestion2 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime entryDateSuggestion3 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 2) : currentDate.AddDays(-2);
+                btnEntryDateSuggest3.Content = entryDateSuggestion3.ToString("dd.MM.");
+                btnEntryDateSuggest3.IsEnabled = entryDateSuggestion3 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
 
                 foreach (IBasicItem presetSubjectItem in PresetSubjectDB.GetItems(string.Empty, false))
                 {
@@ -212,30 +212,30 @@ namespace Postbook
 
                 lblInternalDate.Content = GlobalConfiguration.TitleInternalDate + ":";
                 dpInternalDate.DisplayDateStart = new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_3 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 0) : currentDate;
-                btnInternalDateSuggest1.Content = dateTime_3.ToString("dd.MM.");
-                btnInternalDateSuggest1.IsEnabled = dateTime_3 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_4 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 1) : currentDate.AddDays(-1);
-                btnInternalDateSuggest2.Content = dateTime_4.ToString("dd.MM.");
-                btnInternalDateSuggest2.IsEnabled = dateTime_4 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
-                DateTime dateTime_5 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 2) : currentDate.AddDays(-2);
-                btnInternalDateSuggest3.Content = dateTime_5.ToString("dd.MM.");
-                btnInternalDateSuggest3.IsEnabled = dateTime_5 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime internalDateSuggestion1 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 0) : currentDate;
+                btnInternalDateSuggest1.Content = internalDateSuggestion1.ToString("dd.MM.");
+                btnInternalDateSuggest1.IsEnabled = internalDateSuggestion1 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime internalDateSuggestion2 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 1) : currentDate.AddDays(-1);
+                btnInternalDateSuggest2.Content = internalDateSuggestion2.ToString("dd.MM.");
+                btnInternalDateSuggest2.IsEnabled = internalDateSuggestion2 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
+                DateTime internalDateSuggestion3 = GlobalConfiguration.SuggestOnlyMondayToFriday ? Common.GetMondayToFridayPastDate(currentDate, 2) : currentDate.AddDays(-2);
+                btnInternalDateSuggest3.Content = internalDateSuggestion3.ToString("dd.MM.");
+                btnInternalDateSuggest3.IsEnabled = internalDateSuggestion3 >= new DateTime(GlobalConfiguration.FirstYear, 1, 1);
 
                 if (GlobalConfiguration.ReferToPerson)
                 {
-                    List<IBasicItem> list_2 = PersonDB.GetItems(string.Empty, false, false, PersonDB.ListStatus.OnlineItems);
-                    list_2.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
-                    cboPerson.ItemsSource = list_2;
+                    List<IBasicItem> personItems = PersonDB.GetItems(string.Empty, false, false, PersonDB.ListStatus.OnlineItems);
+                    personItems.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
+                    cboPerson.ItemsSource = personItems;
                     cboPerson.SelectedValue = string.Empty;
                 }
 
                 radPersonID22.Content = GlobalConfiguration.TitleDepartment + ":";
                 if (GlobalConfiguration.ReferToPerson)
                 {
-                    List<IBasicItem> list_3 = DepartmentDB.GetItems(false);
-                    list_3.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
-                    cboDepartment.ItemsSource = list_3;
+                    List<IBasicItem> departmentItems = DepartmentDB.GetItems(false);
+                    departmentItems.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
+                    cboDepartment.ItemsSource = departmentItems;
                     cboDepartment.SelectedValue = string.Empty;
                 }
 
@@ -247,9 +247,9 @@ namespace Postbook
 
                 dpResubmissionDate.DisplayDateStart = new DateTime(GlobalConfiguration.FirstYear, 1, 1);
 
-                List<IBasicItem> list_4 = CategoryDB.GetItems();
-                list_4.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
-                cboCategory.ItemsSource = list_4;
+                List<IBasicItem> categoryItems = CategoryDB.GetItems();
+                categoryItems.Insert(0, new BasicItem(string.Empty, Properties.Resources.TextNoSelection));
+                cboCategory.ItemsSource = categoryItems;
                 cboCategory.SelectedValue = string.Empty;
                 lblRequiredFieldMarkerCategory.Visibility = Common.GetVisibility(GlobalConfiguration.EnforceCategory, false);
 
@@ -278,10 +278,10 @@ namespace Postbook
                 lblPropertyText01.Content = GlobalConfiguration.TitleMailPropertyText01 + ":";
                 lblPropertyText01.Visibility = Common.GetVisibility(GlobalConfiguration.EnableMailPropertyText01, true);
                 txtPropertyText01.Visibility = Common.GetVisibility((GlobalConfiguration.EnableMailPropertyText01 && (GlobalConfiguration.InputModeMailPropertyText01 == InputMode.TextBox)), true);
-                ComboBoxItem comboBoxItem_2 = new ComboBoxItem();
-                comboBoxItem_2.Content = Properties.Resources.TextNoSelection;
-                comboBoxItem_2.Tag = string.Empty;
-                cboPropertyText01.Items.Add(comboBoxItem_2);
+                ComboBoxItem propertyText01ItemDefault = new ComboBoxItem();
+                propertyText01ItemDefault.Content = Properties.Resources.TextNoSelection;
+                propertyText01ItemDefault.Tag = string.Empty;
+                cboPropertyText01.Items.Add(propertyText01ItemDefault);
                 foreach (PresetValueItem presetValueItem_ in PresetValueDB.GetItems("MailPropertyText01"))
                 {
                     ComboBoxItem comboBoxItem = new ComboBoxItem();
@@ -295,10 +295,10 @@ namespace Postbook
                 lblPropertyText02.Content = GlobalConfiguration.TitleMailPropertyText02 + ":";
                 lblPropertyText02.Visibility = Common.GetVisibility(GlobalConfiguration.EnableMailPropertyText02, true);
                 txtPropertyText02.Visibility = Common.GetVisibility((GlobalConfiguration.EnableMailPropertyText02 && (GlobalConfiguration.InputModeMailPropertyText02 == InputMode.TextBox)), true);
-                ComboBoxItem comboBoxItem_3 = new ComboBoxItem();
-                comboBoxItem_3.Content = Properties.Resources.TextNoSelection;
-                comboBoxItem_3.Tag = string.Empty;
-                cboPropertyText02.Items.Add(comboBoxItem_3);
+                ComboBoxItem propertyText02ItemDefault = new ComboBoxItem();
+                propertyText02ItemDefault.Content = Properties.Resources.TextNoSelection;
+                propertyText02ItemDefault.Tag = string.Empty;
+                cboPropertyText02.Items.Add(propertyText02ItemDefault);
                 foreach (PresetValueItem presetValueItem_ in PresetValueDB.GetItems("MailPropertyText02"))
                 {
                     ComboBoxItem comboBoxItem = new ComboBoxItem();
@@ -309,15 +309,15 @@ namespace Postbook
                 cboPropertyText02.SelectedValue = string.Empty;
                 cboPropertyText02.Visibility = Common.GetVisibility(GlobalConfiguration.EnableMailPropertyText02 && GlobalConfiguration.InputModeMailPropertyText02 == InputMode.DropDownList, false);
 
-                ComboBoxItem comboBoxItem_4 = new ComboBoxItem();
-                comboBoxItem_4.Content = Convert.ToDouble(0).ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
-                comboBoxItem_4.Tag = (0).ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
-                cboPostage.Items.Add(comboBoxItem_4);
-                foreach (double double_ in PostageDB.GetPostages())
+                ComboBoxItem postageItemZero = new ComboBoxItem();
+                postageItemZero.Content = Convert.ToDouble(0).ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
+                postageItemZero.Tag = (0).ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
+                cboPostage.Items.Add(postageItemZero);
+                foreach (double postage in PostageDB.GetPostages())
                 {
                     ComboBoxItem comboBoxItem = new ComboBoxItem();
-                    comboBoxItem.Content = double_.ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
-                    comboBoxItem.Tag = double_.ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
+                    comboBoxItem.Content = postage.ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
+                    comboBoxItem.Tag = postage.ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
                     cboPostage.Items.Add(comboBoxItem);
                 }
                 cboPostage.Text = (0).ToString("###########0.00 " + GlobalConfiguration.DefaultCurrencySymbol);
@@ -628,9 +628,7 @@ namespace Postbook
                     }
                     else
                     {
-                        int? personID2 = MailDB.Open(OriginMailID.Value).PersonID2;
-
-                        personID = personID2.Value;
+                        personID = MailDB.Open(OriginMailID.Value).PersonID2.Value;
                     }
 
                     if (personID == 0)
@@ -1241,12 +1239,12 @@ namespace Postbook
                     windowReport.reportViewer1.LocalReport.EnableHyperlinks = true;
                     windowReport.reportViewer1.LocalReport.ReportPath = Path.Combine(Common.GetApplicationPath(), "Templates" + "\\" + "Reports" + "\\" + "Weiterleitungen.rdlc");
 
-                    List<MailRedirectionItem> list_ = MailRedirectionDB.GetItems(MailID.Value);
-                    ReportDataSource reportDataSource_1 = new ReportDataSource("MailRedirectionItem", list_);
-                    windowReport.reportViewer1.LocalReport.DataSources.Add(reportDataSource_1);
+                    List<MailRedirectionItem> mailRedirectionItems = MailRedirectionDB.GetItems(MailID.Value);
+                    ReportDataSource reportDataSource = new ReportDataSource("MailRedirectionItem", mailRedirectionItems);
+                    windowReport.reportViewer1.LocalReport.DataSources.Add(reportDataSource);
 
                     ReportParameter reportParameter1 = new ReportParameter("FriendlyID", MailDB.Open(MailID.Value).DisplayString);
-                    ReportParameter reportParameter2 = new ReportParameter("ItemsCount", list_.Count.ToString());
+                    ReportParameter reportParameter2 = new ReportParameter("ItemsCount", mailRedirectionItems.Count.ToString());
                     ReportParameter reportParameter3 = new ReportParameter("TitleDepartment", GlobalConfiguration.TitleDepartment);
                     ReportParameter reportParameter4 = new ReportParameter("TitleRedirections", GlobalConfiguration.TitleRedirections);
                     ReportParameter reportParameter5 = new ReportParameter("User", GlobalConfiguration.ReferToPerson == true ? UserConfiguration.DisplayString : string.Empty);
@@ -1296,11 +1294,11 @@ namespace Postbook
                 clbCopyRecipients.SelectedItems.Clear();
                 if (cboPerson.SelectedValue.ToString() != string.Empty)
                 {
-                    foreach (IBasicItem iBasicItem_1 in PersonCopyRecipientDB.GetCopyRecipientItems(Convert.ToInt32(cboPerson.SelectedValue), PersonDB.ListStatus.OnlineItems))
+                    foreach (IBasicItem copyRecipientItem in PersonCopyRecipientDB.GetCopyRecipientItems(Convert.ToInt32(cboPerson.SelectedValue), PersonDB.ListStatus.OnlineItems))
                     {
                         foreach (PersonItem personItem_ in clbCopyRecipients.Items)
                         {
-                            if (iBasicItem_1.ID == personItem_.ID)
+                            if (copyRecipientItem.ID == personItem_.ID)
                             {
                                 clbCopyRecipients.SelectedItems.Add(personItem_);
                                 break;
@@ -1318,11 +1316,11 @@ namespace Postbook
                 clbCopyRecipients.SelectedItems.Clear();
                 if (cboDepartment.SelectedValue.ToString() != string.Empty)
                 {
-                    foreach (IBasicItem iBasicItem_1 in DepartmentCopyRecipientDB.GetCopyRecipientItems(Convert.ToInt32(cboDepartment.SelectedValue), PersonDB.ListStatus.OnlineItems))
+                    foreach (IBasicItem copyRecipientItem in DepartmentCopyRecipientDB.GetCopyRecipientItems(Convert.ToInt32(cboDepartment.SelectedValue), PersonDB.ListStatus.OnlineItems))
                     {
                         foreach (PersonItem personItem_ in clbCopyRecipients.Items)
                         {
-                            if (iBasicItem_1.ID == personItem_.ID)
+                            if (copyRecipientItem.ID == personItem_.ID)
                             {
                                 clbCopyRecipients.SelectedItems.Add(personItem_);
                                 break;
@@ -1392,9 +1390,9 @@ namespace Postbook
                 {
                     PersonItem personItem = (PersonItem)e.Item;
 
-                    foreach (IBasicItem iBasicItem_1 in MailDB.GetRelatedPersonItems(MailID.Value, PersonDB.ListStatus.OnlineItems))
+                    foreach (IBasicItem relatedPersonItem in MailDB.GetRelatedPersonItems(MailID.Value, PersonDB.ListStatus.OnlineItems))
                     {
-                        if (iBasicItem_1.ID == personItem.ID)
+                        if (relatedPersonItem.ID == personItem.ID)
                         {
                             clbCopyRecipients.SelectedItems.Add(e.Item);
                             return;
@@ -1635,23 +1633,23 @@ namespace Postbook
                 txtPropertyText01.Text = mailItem.PropertyText01;
                 if (!string.IsNullOrEmpty(mailItem.PropertyText01))
                 {
-                    bool flag_ = false;
+                    bool isListed = false;
                     foreach (object item in cboPropertyText01.Items)
                     {
                         if (((ComboBoxItem)item).Tag.ToString() == mailItem.PropertyText01)
                         {
-                            flag_ = true;
+                            isListed = true;
                             break;
                         }
                     }
-                    if (flag_ == false)
+                    if (isListed == false)
                     {
-                        ComboBoxItem index__ = null;
+                        ComboBoxItem listedItem = null;
                         int index_ = 0;
                         foreach (object item in cboPropertyText01.Items)
                         {
-                            index__ = (ComboBoxItem)item;
-                            if (string.Compare(index__.Tag.ToString(), mailItem.PropertyText01, false) == 1)
+                            listedItem = (ComboBoxItem)item;
+                            if (string.Compare(listedItem.Tag.ToString(), mailItem.PropertyText01, false) == 1)
                             {
                                 break;
                             }
@@ -1671,23 +1669,23 @@ namespace Postbook
                 txtPropertyText02.Text = mailItem.PropertyText02;
                 if (!string.IsNullOrEmpty(mailItem.PropertyText02))
                 {
-                    bool flag_ = false;
+                    bool isListed = false;
                     foreach (object item in cboPropertyText02.Items)
                     {
                         if (((ComboBoxItem)item).Tag.ToString() == mailItem.PropertyText02)
                         {
-                            flag_ = true;
+                            isListed = true;
                             break;
                         }
                     }
-                    if (flag_ == false)
+                    if (isListed == false)
                     {
-                        ComboBoxItem index__ = null;
+                        ComboBoxItem listedItem = null;
                         int index_ = 0;
                         foreach (object item in cboPropertyText02.Items)
                         {
-                            index__ = (ComboBoxItem)item;
-                            if (string.Compare(index__.Tag.ToString(), mailItem.PropertyText02, false) == 1)
+                            listedItem = (ComboBoxItem)item;
+                            if (string.Compare(listedItem.Tag.ToString(), mailItem.PropertyText02, false) == 1)
                             {
                                 break;
                             }
@@ -1805,7 +1803,7 @@ namespace Postbook
         {
             try
             {
-                string mailID_ = string.Empty;
+                string friendlyID_ = string.Empty;
                 string mailDate_ = string.Empty;
 
                 MailItem mailItem = MailDB.Open(MailID);
@@ -1813,10 +1811,10 @@ namespace Postbook
                 {
                     throw new Exception();
                 }
-                mailID_ = mailItem.DisplayString;
+                friendlyID_ = mailItem.DisplayString;
                 mailDate_ = mailItem.EntryDate.Value.ToShortDateString();
 
-                if (mailID_ == string.Empty || mailDate_ == string.Empty)
+                if (friendlyID_ == string.Empty || mailDate_ == string.Empty)
                 {
                     throw new Exception();
                 }
@@ -1864,7 +1862,7 @@ namespace Postbook
                     textBlock1.FontSize = Common.ConvertPointToPixel(LocalConfiguration.ReceiptLabelDefaultFont1Size);
                     textBlock1.Height = textBoxHeight1;
                     textBlock1.Margin = new Thickness(pageMarginLeft, pageMarginTop, 0, 0);
-                    textBlock1.Text = LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier + mailID_ + LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier;
+                    textBlock1.Text = LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier + friendlyID_ + LocalConfiguration.ReceiptLabelDefaultFont1TextQualifier;
                     textBlock1.TextAlignment = TextAlignment.Center;
                     textBlock1.Width = textBoxWidth1;
                     fixedPage.Children.Add(textBlock1);
@@ -2141,23 +2139,23 @@ namespace Postbook
                     txtPropertyText01.Text = mailItem.PropertyText01;
                     if (!string.IsNullOrEmpty(mailItem.PropertyText01))
                     {
-                        bool flag_ = false;
+                        bool isListed = false;
                         foreach (object item in cboPropertyText01.Items)
                         {
                             if (((ComboBoxItem)item).Tag.ToString() == mailItem.PropertyText01)
                             {
-                                flag_ = true;
+                                isListed = true;
                                 break;
                             }
                         }
-                        if (flag_ == false)
+                        if (isListed == false)
                         {
-                            ComboBoxItem index__ = null;
+                            ComboBoxItem listedItem = null;
                             int index_ = 0;
                             foreach (object item in cboPropertyText01.Items)
                             {
-                                index__ = (ComboBoxItem)item;
-                                if (string.Compare(index__.Tag.ToString(), mailItem.PropertyText01, false) == 1)
+                                listedItem = (ComboBoxItem)item;
+                                if (string.Compare(listedItem.Tag.ToString(), mailItem.PropertyText01, false) == 1)
                                 {
                                     break;
                                 }
@@ -2177,23 +2175,23 @@ namespace Postbook
                     txtPropertyText02.Text = mailItem.PropertyText02;
                     if (!string.IsNullOrEmpty(mailItem.PropertyText02))
                     {
-                        bool flag_ = false;
+                        bool isListed = false;
                         foreach (object item in cboPropertyText02.Items)
                         {
                             if (((ComboBoxItem)item).Tag.ToString() == mailItem.PropertyText02)
                             {
-                                flag_ = true;
+                                isListed = true;
                                 break;
                             }
                         }
-                        if (flag_ == false)
+                        if (isListed == false)
                         {
-                            ComboBoxItem index__ = null;
+                            ComboBoxItem listedItem = null;
                             int index_ = 0;
                             foreach (object item in cboPropertyText02.Items)
                             {
-                                index__ = (ComboBoxItem)item;
-                                if (string.Compare(index__.Tag.ToString(), mailItem.PropertyText02, false) == 1)
+                                listedItem = (ComboBoxItem)item;
+                                if (string.Compare(listedItem.Tag.ToString(), mailItem.PropertyText02, false) == 1)
                                 {
                                     break;
                                 }

@@ -872,26 +872,26 @@ namespace Postbook.Definitions
 
                 if (!SortCriterion.HasValue) { SortCriterion = DefaultSortCriterion; }
 
-                var Ascending_ = "DESC"; var Descending_ = "ASC";
+                var Descending_ = "DESC"; var Ascending_ = "ASC";
                 
-                if (DescendOrder) { Ascending_ = "ASC"; Descending_ = "DESC"; }
+                if (DescendOrder) { Descending_ = "ASC"; Ascending_ = "DESC"; }
 
                 if (SortCriterion.Value == MailDB.SortCriterion.MailID)
-                { CommandText_ = CommandText_ + " ORDER BY MAILID " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.MAILID " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY MAILID " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.MAILID " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.InboxSentID)
-                { CommandText_ = CommandText_ + " ORDER BY INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY INBOXSENTID " + Descending_ + ") AS A ORDER BY A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.RecipientSender)
-                { CommandText_ = CommandText_ + " ORDER BY PERSON2 " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.PERSON2 " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY PERSON2 " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.PERSON2 " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.EntryDate)
-                { CommandText_ = CommandText_ + " ORDER BY ENTRYDATE " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.ENTRYDATE " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY ENTRYDATE " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.ENTRYDATE " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.LastName)
-                { CommandText_ = CommandText_ + " ORDER BY LASTNAME " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.LASTNAME " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY LASTNAME " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.LASTNAME " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.ResubmissionDate)
-                { CommandText_ = CommandText_ + " ORDER BY RESUBMISSIONDATE " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.RESUBMISSIONDATE " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY RESUBMISSIONDATE " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.RESUBMISSIONDATE " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.PropertyDate01)
-                { CommandText_ = CommandText_ + " ORDER BY PDATE01 " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.PDATE01 " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY PDATE01 " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.PDATE01 " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 else if (SortCriterion.Value == MailDB.SortCriterion.PropertyDate02)
-                { CommandText_ = CommandText_ + " ORDER BY PDATE02 " + Ascending_ + ", INBOXSENTID " + Ascending_ + ") AS A ORDER BY A.PDATE02 " + Descending_ + ", A.INBOXSENTID " + Descending_; }
+                { CommandText_ = CommandText_ + " ORDER BY PDATE02 " + Descending_ + ", INBOXSENTID " + Descending_ + ") AS A ORDER BY A.PDATE02 " + Ascending_ + ", A.INBOXSENTID " + Ascending_; }
                 
                 var DataReader_ = SqlManager.GetDataReader(CommandText_, Parameters);
 

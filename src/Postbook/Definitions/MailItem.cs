@@ -240,12 +240,12 @@ namespace Postbook.Definitions
         {
             get
             {
-                string postmenDisplayString = string.Empty;
+                string postmanDisplayString = string.Empty;
                 if (this.personID1 != null)
                 {
-                    postmenDisplayString = PersonDB.Open(Convert.ToInt32(this.personID1)).DisplayString;
+                    postmanDisplayString = PersonDB.Open(Convert.ToInt32(this.personID1)).DisplayString;
                 }
-                return postmenDisplayString;
+                return postmanDisplayString;
             }
         }
         public PersonItem RecipientSender

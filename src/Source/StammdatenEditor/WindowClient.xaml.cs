@@ -247,16 +247,16 @@ namespace Postbook
 
         private void btnApply_Click(object sender, RoutedEventArgs e)
         {
-            string Message2 = string.Empty;
+            string messageContent = string.Empty;
             MessageBoxResult resultDefault = MessageBoxResult.Yes;
 
             if (this.WindowMode == WindowClientMode.Edit)
             {
-                Message2 = Properties.Resources.MessageText106;
+                messageContent = Properties.Resources.MessageText106;
                 resultDefault = MessageBoxResult.No;
             }
 
-            if (TaskDialog.ShowQuestion(Properties.Resources.MessageText030, Message2, resultDefault) == MessageBoxResult.Yes)
+            if (TaskDialog.ShowQuestion(Properties.Resources.MessageText030, messageContent, resultDefault) == MessageBoxResult.Yes)
             {
                 if (this.WindowMode == WindowClientMode.Add)
                 {

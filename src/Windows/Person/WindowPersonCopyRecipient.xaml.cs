@@ -39,15 +39,15 @@ namespace Postbook
             {
                 this.personItem = value;
                 List<IBasicItem> basicItems = PersonCopyRecipientDB.GetCopyRecipientItems(value.PersonID, PersonDB.ListStatus.OnlineItems);
-                foreach (IBasicItem BasicItem in PersonDB.GetItems(string.Empty, false, false, PersonDB.ListStatus.OnlineItems))
+                foreach (IBasicItem personBasicItem in PersonDB.GetItems(string.Empty, false, false, PersonDB.ListStatus.OnlineItems))
                 {
-                    PersonItem personItem = (PersonItem)BasicItem;
+                    PersonItem personItem = (PersonItem)personBasicItem;
                     if (personItem.PersonID != value.PersonID)
                     {
                         this.clbCopyRecipient.Items.Add(personItem);
                         foreach (IBasicItem basicItem in basicItems)
                         {
-                            if (basicItem.ID == BasicItem.ID)
+                            if (basicItem.ID == personBasicItem.ID)
                             {
                                 this.clbCopyRecipient.SelectedItems.Add(personItem);
                                 break;

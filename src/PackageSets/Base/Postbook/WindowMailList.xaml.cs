@@ -83,14 +83,14 @@ namespace Postbook
                }
                if (GlobalConfiguration.ReferToPerson)
                {
-                  PersonItem ScanningUserItem = PersonDB.Open(UserConfiguration.PersonID);
-                  ScanningUserItem.MailListWidth = MailListWidth;
-                  ScanningUserItem.MailListHeight = MailListHeight;
-                  ScanningUserItem.MailListLeft = MailListLeft;
-                  ScanningUserItem.MailListTop = MailListTop;
-                  ScanningUserItem.MailListColumnInfosInbox = dataGrid1_columnInfosInbox;
-                  ScanningUserItem.MailListColumnInfosSent = dataGrid1_columnInfosSent;
-                  if (PersonDB.Update(ScanningUserItem) != (short)0)
+                  PersonItem personItem = PersonDB.Open(UserConfiguration.PersonID);
+                  personItem.MailListWidth = MailListWidth;
+                  personItem.MailListHeight = MailListHeight;
+                  personItem.MailListLeft = MailListLeft;
+                  personItem.MailListTop = MailListTop;
+                  personItem.MailListColumnInfosInbox = dataGrid1_columnInfosInbox;
+                  personItem.MailListColumnInfosSent = dataGrid1_columnInfosSent;
+                  if (PersonDB.Update(personItem) != ReturnValue.NoError)
                      throw new Exception();
                   LocalConfiguration.LastUserName = UserConfiguration.UserName;
                   if (!LocalConfiguration.Update())

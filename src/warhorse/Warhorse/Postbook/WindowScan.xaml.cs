@@ -189,19 +189,19 @@ namespace Postbook
                     throw new Exception();
                 }
 
-                XmlDocument previousSettingsDocument = new XmlDocument();
-                previousSettingsDocument.Load(defaultSettingsFileName);
+                XmlDocument defaultSettingsDocument = new XmlDocument();
+                defaultSettingsDocument.Load(defaultSettingsFileName);
 
-                this.cboColorMode.SelectedValue = Convert.ToInt32(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanColorMode").InnerText);
+                this.cboColorMode.SelectedValue = Convert.ToInt32(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanColorMode").InnerText);
 
-                this.iudResolution.Value = Convert.ToInt32(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanResolution").InnerText);
-                this.dudHorizontalExtent.Value = Convert.ToDouble(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanHorizontalExtent").InnerText);
-                this.dudVerticalExtent.Value = Convert.ToDouble(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanVerticalExtent").InnerText);
-                this.dudHorizontalStartPosition.Value = Convert.ToDouble(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanHorizontalStartPosition").InnerText);
-                this.dudVerticalStartPosition.Value = Convert.ToDouble(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanVerticalStartPosition").InnerText);
+                this.iudResolution.Value = Convert.ToInt32(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanResolution").InnerText);
+                this.dudHorizontalExtent.Value = Convert.ToDouble(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanHorizontalExtent").InnerText);
+                this.dudVerticalExtent.Value = Convert.ToDouble(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanVerticalExtent").InnerText);
+                this.dudHorizontalStartPosition.Value = Convert.ToDouble(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanHorizontalStartPosition").InnerText);
+                this.dudVerticalStartPosition.Value = Convert.ToDouble(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanVerticalStartPosition").InnerText);
 
-                this.sliBrightness.Value = Convert.ToInt32(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanBrightness").InnerText);
-                this.sliContrast.Value = Convert.ToInt32(previousSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanContrast").InnerText);
+                this.sliBrightness.Value = Convert.ToInt32(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanBrightness").InnerText);
+                this.sliContrast.Value = Convert.ToInt32(defaultSettingsDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/ScanContrast").InnerText);
             }
             catch (Exception ex)
             {
