@@ -871,7 +871,7 @@ namespace Postbook
             if (dataGrid1.SelectedIndex != -1) selectedAddressID = Convert.ToInt32(dataGrid1.SelectedValue);
 
             // Aktualisiere das Datengitter.
-            dataGrid1_Init( (selectedAddressID == null) ? null : (int?)selectedAddressID );
+            dataGrid1_Init(selectedAddressID);
         }
 
         #endregion // Event Handler (BoxFilter_txtQuery)
@@ -960,7 +960,7 @@ namespace Postbook
                     }
 
                     ReturnValue returnValue_AddNewAddressStatus = AddressDB.AddNew( addressItem_Create );
-                    if ((int)returnValue_AddNewAddressStatus == 0)
+                    if (returnValue_AddNewAddressStatus == ReturnValue.NoError)
                     {
                         WindowMode = WindowAddressMode.Edit;
                         dataGrid1_Init(AddressDB.GetLatestAddressID());
@@ -1049,7 +1049,7 @@ namespace Postbook
                     }
 
                     ReturnValue returnValue_UpdateAddressStatus = AddressDB.Update( addressItem_Update );
-                    if ((int)returnValue_UpdateAddressStatus == 0)
+                    if (returnValue_UpdateAddressStatus == ReturnValue.NoError)
                     {
                         dataGrid1_Init(addressItem_Update.AddressID);
                     }
@@ -1133,7 +1133,7 @@ namespace Postbook
             if (messageBoxResult == MessageBoxResult.Yes)
             {
                 ReturnValue returnValue_DeleteAddressStatus = AddressDB.Delete((AddressItem)dataGrid1.SelectedItem);
-                if ((int)returnValue_DeleteAddressStatus == 0)
+                if (returnValue_DeleteAddressStatus == ReturnValue.NoError)
                 {
                     if (AddressDB.GetItemsCount(BoxFilter_txtQuery.Text, false) == 0) WindowMode = WindowAddressMode.Add;
                     dataGrid1_Init(null);
@@ -1167,8 +1167,7 @@ namespace Postbook
             // Fenster anzeigen.
             WindowAddressLabelManualConfiguration childWindow = new WindowAddressLabelManualConfiguration();
             childWindow.Owner = this;
-            string labelText = AddressDB.GetAddressLabelText(selectedItem.AddressID);
-            childWindow.LabelText = labelText;
+            childWindow.LabelText = AddressDB.GetAddressLabelText(selectedItem.AddressID);
             ShowWindowAsDialog(childWindow);
         }
 

@@ -179,7 +179,7 @@ namespace Postbook
 				dudMarginRight.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginRight").InnerText);
 				dudMarginBottom.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginBottom").InnerText);
 				dudMarginLeft.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginLeft").InnerText);
-				cboFontName.SelectedValue = Convert.ToString(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontName").InnerText);
+				cboFontName.SelectedValue = _xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontName").InnerText;
 				iudFontSize.Value = Convert.ToInt32(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontSize").InnerText);
 
 			}
@@ -209,7 +209,7 @@ namespace Postbook
 				dudMarginRight.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginRight").InnerText);
 				dudMarginBottom.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginBottom").InnerText);
 				dudMarginLeft.Value = Convert.ToDouble(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultMarginLeft").InnerText);
-				cboFontName.SelectedValue = Convert.ToString(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontName").InnerText);
+				cboFontName.SelectedValue = _xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontName").InnerText;
 				iudFontSize.Value = Convert.ToInt32(_xmlDocument.DocumentElement.SelectSingleNode("/LocalConfiguration/AddressLabel_DefaultFontSize").InnerText);
 
 			}

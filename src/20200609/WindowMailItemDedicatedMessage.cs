@@ -44,7 +44,7 @@ namespace Postbook
 						ScaleFactor = Configuration.UserConfiguration.DefaultZoomLevel.Value / 100.0F;
 					}
 				}
-				Title = Title = Properties.Resources.WindowTitle;
+				Title = Properties.Resources.WindowTitle;
 
 				//set message size
 				tbMessage.FontSize = tbMessage.FontSize * 2;

@@ -59,7 +59,7 @@ namespace Postbook
 
         public void DisableExportFormat(string Format)
         {
-            foreach (RenderingExtension r in ((Report)this.reportViewer1.LocalReport).ListRenderingExtensions())
+            foreach (RenderingExtension r in this.reportViewer1.LocalReport.ListRenderingExtensions())
                 if (string.Equals(r.Name, Format, StringComparison.OrdinalIgnoreCase))
                     r.GetType().GetField("m_isVisible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(r, false);
         }

@@ -563,7 +563,7 @@ namespace Postbook
 
 							selectedItem.TimeStamp = DateTime.Now;
 
-							if ((short)Definitions.MailDB.Update(selectedItem) != 0)
+							if (Definitions.MailDB.Update(selectedItem) != ReturnValue.NoError)
 							{
 								throw new Exception();
 							}
@@ -612,7 +612,7 @@ namespace Postbook
 					{
 						if (!Configuration.GlobalConfiguration.ReferToPerson || (this.BoxFilter_radUserMode1.IsChecked.Value || this.BoxFilter_radUserMode2.IsChecked.Value || this.BoxFilter_radUserMode4.IsChecked.Value || this.BoxFilter_radUserMode5.IsChecked.Value))
 						{
-							if ((short)Definitions.MailDB.Delete(selectedItem) != 0)
+							if (Definitions.MailDB.Delete(selectedItem) != ReturnValue.NoError)
 							{
 								throw new Exception();
 							}
@@ -626,7 +626,7 @@ namespace Postbook
 								throw new Exception();
 							}
 
-							if ((short)Definitions.CarbonCopyDB.Delete(selectedCCItem) != 0)
+							if (Definitions.CarbonCopyDB.Delete(selectedCCItem) != ReturnValue.NoError)
 							{
 								throw new Exception();
 							}

@@ -120,12 +120,12 @@ namespace Postbook
                             case DatabaseType.MSAccess:
                                 databaseBackupFilename = string.Format("{0}.backup_{1}.mdb", Path.GetFileNameWithoutExtension(Common.GetMSJetDatabasePath()), DateTime.Now.ToString("yyyy_MM_dd_HHmmss"));
                                 tbStatus.Text = "Sichere Postbuch-Datenbank in Datei '" + databaseBackupFilename + "' ..."; Common.DoEvents();
-                                if ((int)Common.MSJetBackupDatabase(null, databaseBackupFilename) != 0) throw new Exception(Postbook.Properties.Resources.MessageText081);
+                                if (Common.MSJetBackupDatabase(null, databaseBackupFilename) != ReturnValue.NoError) throw new Exception(Postbook.Properties.Resources.MessageText081);
                                 break;
                             case DatabaseType.MSSqlServer:
                                 databaseBackupFilename = Common.GetMSSqlServerDatabaseName() + "_backup_" + DateTime.Now.ToString("yyyy_MM_dd_HHmmss") + ".bak";
                                 tbStatus.Text = string.Format("Sichere Postbuch-Datenbank in Datei '{0}' ...", databaseBackupFilename); Common.DoEvents();
-                                if ((int)Common.MSSqlServerBackupDatabase(databaseBackupFilename, "Datenbank-Sicherung Postbuch vor Datenbank-Update") != 0) throw new Exception(Postbook.Properties.Resources.MessageText081);
+                                if (Common.MSSqlServerBackupDatabase(databaseBackupFilename, "Datenbank-Sicherung Postbuch vor Datenbank-Update") != ReturnValue.NoError) throw new Exception(Postbook.Properties.Resources.MessageText081);
                                 break;
                         }
 
@@ -133,7 +133,7 @@ namespace Postbook
                         tbStatus.Text = Postbook.Properties.Resources.MessageText082; Common.DoEvents();
                         if (LocalConfiguration.DatabaseType == DatabaseType.MSAccess)
                         {
-                            if ((int)Common.MSJetChangeDatabasePassword(alternativeMSJetConnectionString, alternativeMSAccessDatabasePassword, Common.GetProductName() + Common.GetProductVersionMajor()) != 0)
+                            if (Common.MSJetChangeDatabasePassword(alternativeMSJetConnectionString, alternativeMSAccessDatabasePassword, Common.GetProductName() + Common.GetProductVersionMajor()) != ReturnValue.NoError)
                                 throw new Exception();
                         }
 
@@ -172,10 +172,10 @@ namespace Postbook
                                 switch (LocalConfiguration.DatabaseType)
                                 {
                                     case DatabaseType.MSAccess:
-                                        if ((int)Common.MSJetExecuteScript(Path.Combine(updatePath, updateFilename)) != 0) throw new Exception();
+                                        if (Common.MSJetExecuteScript(Path.Combine(updatePath, updateFilename)) != ReturnValue.NoError) throw new Exception();
                                         break;
                                     case DatabaseType.MSSqlServer:
-                                        if ((int)Common.MSSqlServerExecuteScript(Path.Combine(updatePath, updateFilename)) != 0) throw new Exception();
+                                        if (Common.MSSqlServerExecuteScript(Path.Combine(updatePath, updateFilename)) != ReturnValue.NoError) throw new Exception();
                                         break;
                                 }
                             }
@@ -199,10 +199,10 @@ namespace Postbook
                                 switch (LocalConfiguration.DatabaseType)
                                 {
                                     case DatabaseType.MSAccess:
-                                        if ((int)Common.MSJetRestoreDatabase(null, databaseBackupFilename) != 0) throw new Exception(Postbook.Properties.Resources.MessageText085);
+                                        if (Common.MSJetRestoreDatabase(null, databaseBackupFilename) != ReturnValue.NoError) throw new Exception(Postbook.Properties.Resources.MessageText085);
                                         break;
                                     case DatabaseType.MSSqlServer:
-                                        if ((int)Common.MSSqlServerRestoreDatabase(null, databaseBackupFilename) != 0) throw new Exception(Postbook.Properties.Resources.MessageText086);
+                                        if (Common.MSSqlServerRestoreDatabase(null, databaseBackupFilename) != ReturnValue.NoError) throw new Exception(Postbook.Properties.Resources.MessageText086);
                                         break;
                                 }
                                 TaskDialog.ShowInformation(Postbook.Properties.Resources.MessageText087);

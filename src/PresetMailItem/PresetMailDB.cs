@@ -26,7 +26,7 @@ namespace Postbook.Definitions
             }
 
             //check for validation result errors
-            ReturnValue tmp = (Item as PresetMailItem).ValidationResult;
+            ReturnValue tmp = Item.ValidationResult;
 
             if (tmp != ReturnValue.NoError) { return tmp; }
 

@@ -27,7 +27,7 @@ namespace Postbook.Definitions
             }
 
             //check for validation result errors
-            ReturnValue tmp = (Item as PresetSubjectItem).ValidationResult;
+            ReturnValue tmp = Item.ValidationResult;
 
             if (tmp != ReturnValue.NoError) { return tmp; }
 
@@ -104,7 +104,7 @@ namespace Postbook.Definitions
             }
 
             //check for validation result errors
-            ReturnValue tmp = (Item as PresetSubjectItem).ValidationResult;
+            ReturnValue tmp = Item.ValidationResult;
 
             if (tmp != ReturnValue.NoError) { return tmp; }
 

@@ -205,8 +205,7 @@ namespace Postbook {
 					dataGrid1_Init();
 				}
 				else {     // Fehler beim Löschen
-					string removeResultStr = removeResult.ToString();
-					string errorMessage = Properties.Resources.ResourceManager.GetString("Message" + removeResultStr);
+					string errorMessage = Properties.Resources.ResourceManager.GetString("Message" + removeResult.ToString());
 					if(string.IsNullOrEmpty(errorMessage)) {
 						errorMessage = Properties.Resources.MessageUnexpectedError;
 					}

@@ -265,7 +265,7 @@ namespace Postbook
                     // ... nach Vorgabe der Benutzereinstellungen
                     if (UserConfiguration.DefaultZoomLevel != null)
                     {
-                        this.ScaleFactor = (UserConfiguration.DefaultZoomLevel.Value / (float)100.0);
+                        this.ScaleFactor = (UserConfiguration.DefaultZoomLevel.Value / 100f);
                     }
                 }
 
@@ -607,7 +607,7 @@ namespace Postbook
         private void btnADAssignment_Click(object sender, RoutedEventArgs e)
         {
             WindowPersonADAssignment window = new WindowPersonADAssignment(this);
-            window.Owner = (Window)this;
+            window.Owner = this;
             ShowWindowAsDialog(window);
         }
 
@@ -680,7 +680,7 @@ namespace Postbook
 
                         #region Speicherung in Datenbank
                         ReturnValue returnValue = PersonDB.AddNew(item);
-                        if ((short)returnValue == (short)ReturnValue.NoError)
+                        if (returnValue == ReturnValue.NoError)
                         {
                             this.WindowMode = WindowPersonMode.Edit;
                             dataGrid1_Init(PersonDB.GetLatestPersonID());
@@ -754,7 +754,7 @@ namespace Postbook
 
                         #region Speicherung in Datenbank
                         ReturnValue returnValue = PersonDB.Update(item);
-                        if ((short)returnValue == (short)ReturnValue.NoError)
+                        if (returnValue == ReturnValue.NoError)
                         {
                             dataGrid1_Init(item.PersonID);
                             if (this.parentWindow != null)
@@ -823,7 +823,7 @@ namespace Postbook
             if (this.dataGrid1.SelectedIndex != -1)
             {
                 WindowPersonCopyRecipient window = new WindowPersonCopyRecipient();
-                window.Owner = (Window)this;
+                window.Owner = this;
                 window.PersonItem = (PersonItem)this.dataGrid1.SelectedItem;
                 ShowWindowAsDialog(window);
             }
@@ -843,7 +843,7 @@ namespace Postbook
 
             #region Löschung aus Datenbank
             ReturnValue returnValue = PersonDB.Delete((PersonItem)this.dataGrid1.SelectedItem);
-            if ((short)returnValue == (short)ReturnValue.NoError)
+            if (returnValue == ReturnValue.NoError)
             {
                 if (PersonDB.GetItemsCount(this.BoxFilter_txtQuery.Text, false, null, PersonDB.ListStatus.OnlineItems) == 0)
                 {
@@ -888,7 +888,7 @@ namespace Postbook
             if (this.dataGrid1.SelectedIndex != -1)
             {
                 WindowUserSwitching window = new WindowUserSwitching();
-                window.Owner = (Window)this;
+                window.Owner = this;
                 window.PersonItem = (PersonItem)this.dataGrid1.SelectedItem;
                 ShowWindowAsDialog(window);
             }

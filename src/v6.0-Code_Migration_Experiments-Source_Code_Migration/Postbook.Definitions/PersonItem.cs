@@ -401,7 +401,7 @@ namespace Postbook.Definitions
 			this.mailListDefaultUserMode = Convert.ToInt16(UserMode.RecipientSender);
 			this.mailItemDefaultAssignmentMode = Convert.ToInt16(MailItemAssignmentMode.Person);
 			this.presetEntrydate = false;
-			this.statusID = 1;
+			this.statusID = Convert.ToInt16(Status.Online);
 			this.uID = Guid.NewGuid();
 		}
 

@@ -89,13 +89,13 @@ namespace Postbook
         {
             try
             {
-                if ((ReturnValue)Postbook.Definitions.UserSwitchingDB.DeleteAllUserAgencyItems(this.PersonItem.PersonID) != ReturnValue.NoError)
+                if (Postbook.Definitions.UserSwitchingDB.DeleteAllUserAgencyItems(this.PersonItem.PersonID) != ReturnValue.NoError)
                     throw new Exception();
 
                 foreach (PersonItem personItem in this.clbUserAgency.SelectedItems)
                 {
                     // save new line
-                    if ((ReturnValue)UserSwitchingDB.AddNew(new UserSwitchingItem { PersonID = personItem.PersonID, AgentPersonID = this.PersonItem.PersonID }) != ReturnValue.NoError)
+                    if (UserSwitchingDB.AddNew(new UserSwitchingItem { PersonID = personItem.PersonID, AgentPersonID = this.PersonItem.PersonID }) != ReturnValue.NoError)
                         throw new Exception();
                 }
                 if (this.PersonItem.PersonID == Configuration.UserConfiguration.PersonID)

@@ -103,7 +103,7 @@ namespace Postbook
                     if (mailRedirectionItem == null)
                         throw new Exception();
                         mailRedirectionItem.PropertyDate01 = dpPropertyDate01.SelectedDate;
-                        if (MailRedirectionDB.Update(mailRedirectionItem) != 0)
+                        if (MailRedirectionDB.Update(mailRedirectionItem) != ReturnValue.NoError)
                             throw new Exception();
                         Close();
                 }

@@ -670,7 +670,7 @@ namespace Postbook
 
                     if (valueReleaseId != string.Empty)
                     {
-                        result = result + " Version " + valueReleaseId.ToString();
+                        result = result + " Version " + valueReleaseId;
                     }
                 }
             }

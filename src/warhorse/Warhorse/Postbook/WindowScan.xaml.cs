@@ -226,12 +226,12 @@ namespace Postbook
                     global::WIA.Item item = scannerObject.Items[1];
 
                     // calculated starting positions in pixels
-                    int horizontalStartPositionInPixels = Convert.ToInt32(Math.Floor((double)(this.dudHorizontalStartPosition.Value.Value * this.iudResolution.Value.Value) / 25.4f));
-                    int verticalStartPositionInPixels = Convert.ToInt32(Math.Floor((double)(this.dudVerticalStartPosition.Value.Value * this.iudResolution.Value.Value) / 25.4f));
+                    int horizontalStartPositionInPixels = Convert.ToInt32(Math.Floor(this.dudHorizontalStartPosition.Value.Value * this.iudResolution.Value.Value / 25.4f));
+                    int verticalStartPositionInPixels = Convert.ToInt32(Math.Floor(this.dudVerticalStartPosition.Value.Value * this.iudResolution.Value.Value / 25.4f));
 
                     // calculated extents in pixels
-                    int horizontalExtentInPixels = Convert.ToInt32(Math.Floor((double)(this.dudHorizontalExtent.Value.Value * this.iudResolution.Value.Value) / 25.4f));
-                    int verticalExtentInPixels = Convert.ToInt32(Math.Floor((double)(this.dudVerticalExtent.Value.Value * this.iudResolution.Value.Value) / 25.4f));
+                    int horizontalExtentInPixels = Convert.ToInt32(Math.Floor(this.dudHorizontalExtent.Value.Value * this.iudResolution.Value.Value / 25.4f));
+                    int verticalExtentInPixels = Convert.ToInt32(Math.Floor(this.dudVerticalExtent.Value.Value * this.iudResolution.Value.Value / 25.4f));
 
                     WIAScanner.AdjustScannerSettings(
                         item,
@@ -310,7 +310,7 @@ namespace Postbook
                 mailDocumentItem.FileName = fileName;
                 mailDocumentItem.OriginalFileName = fileName;
 
-                if (MailDocumentDB.AddNew(mailDocumentItem) != 0)
+                if (MailDocumentDB.AddNew(mailDocumentItem) != ReturnValue.NoError)
                 {
                     throw new Exception();
                 }
