@@ -1,5 +1,5 @@
 // Stand-in for the Bing Maps Locations service (REST, GET /REST/v1/Locations), which the address window's buttons
-// "Prüfen" and "Karte anzeigen" reach through src/Postbook/BingMaps/BingMapsHelper.cs. A geocoder needs map data that
+// "Prüfen" and "Karte anzeigen" reach through src/BingMaps/BingMapsHelper.cs. A geocoder needs map data that
 // no package here serves, so this one has none: it hands back the address it was sent (locality, postalCode,
 // addressLine), trimmed and with runs of spaces made one, at one fixed point for every address, 51.1657 N 10.4515 E
 // (the middle of Germany). With street, postal code or city empty it finds nothing (an empty resources list). It

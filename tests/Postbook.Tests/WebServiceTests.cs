@@ -37,7 +37,7 @@ namespace Postbook.Tests
             Assert.False(LookForUpdatesFindsNewVersion(programVersion.ToString()));
         }
 
-        // WindowNewLicenseKey: the maker's licence server refuses the request
+        // WindowRequestLicenseKey: the maker's licence server refuses the request
         [Fact]
         public void LicenseKeyRequestIsRefused()
         {
