@@ -21,37 +21,37 @@ namespace Postbook.Definitions
                 using (DirectoryEntry searchEntry = new DirectoryEntry(SearchPath))
                 using (DirectorySearcher directorySearcher = new DirectorySearcher(searchEntry))
                 {
-                directorySearcher.Filter = SearchFilter;
-                directorySearcher.PageSize = 1000;
+                    directorySearcher.Filter = SearchFilter;
+                    directorySearcher.PageSize = 1000;
 
-                using (SearchResultCollection searchResultCollection = directorySearcher.FindAll())
-                {
+                    using (SearchResultCollection searchResultCollection = directorySearcher.FindAll())
+                    {
 
-                foreach (SearchResult searchResult in searchResultCollection)
-                {
-                    ADUserItem item = new ADUserItem();
+                        foreach (SearchResult searchResult in searchResultCollection)
+                        {
+                            ADUserItem item = new ADUserItem();
 
-                    item.AccountDisable = GetAccountDisable(searchResult);
-                    item.Cn = GetProperty(searchResult, "cn");
-                    item.Company = GetProperty(searchResult, "company");
-                    item.Department = GetProperty(searchResult, "department");
-                    item.DisplayName = GetProperty(searchResult, "displayName");
-                    item.FacsimileTelephoneNumber = GetProperty(searchResult, "facsimileTelephoneNumber");
-                    item.GivenName = GetProperty(searchResult, "givenName");
-                    item.Groups = GetGroups(searchResult);
-                    item.Initials = GetProperty(searchResult, "initials");
-                    item.Mail = GetProperty(searchResult, "mail");
-                    item.ObjectSid = GetObjectSid(searchResult);
-                    item.SamAccountName = GetProperty(searchResult, "samAccountName");
-                    item.Sn = GetProperty(searchResult, "sn");
-                    item.TelephoneNumber = GetProperty(searchResult, "telephoneNumber");
-                    item.Title = GetProperty(searchResult, "title");
-                    item.UserPrincipalName = GetProperty(searchResult, "userPrincipalName");
+                            item.AccountDisable = GetAccountDisable(searchResult);
+                            item.Cn = GetProperty(searchResult, "cn");
+                            item.Company = GetProperty(searchResult, "company");
+                            item.Department = GetProperty(searchResult, "department");
+                            item.DisplayName = GetProperty(searchResult, "displayName");
+                            item.FacsimileTelephoneNumber = GetProperty(searchResult, "facsimileTelephoneNumber");
+                            item.GivenName = GetProperty(searchResult, "givenName");
+                            item.Groups = GetGroups(searchResult);
+                            item.Initials = GetProperty(searchResult, "initials");
+                            item.Mail = GetProperty(searchResult, "mail");
+                            item.ObjectSid = GetObjectSid(searchResult);
+                            item.SamAccountName = GetProperty(searchResult, "samAccountName");
+                            item.Sn = GetProperty(searchResult, "sn");
+                            item.TelephoneNumber = GetProperty(searchResult, "telephoneNumber");
+                            item.Title = GetProperty(searchResult, "title");
+                            item.UserPrincipalName = GetProperty(searchResult, "userPrincipalName");
 
-                    if (!AccountDisable.HasValue || AccountDisable.Value == item.AccountDisable)
-                        temp.Add(item);
-                }
-                }
+                            if (!AccountDisable.HasValue || AccountDisable.Value == item.AccountDisable)
+                                temp.Add(item);
+                        }
+                    }
                 }
 
                 temp.Sort();

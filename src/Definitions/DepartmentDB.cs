@@ -71,23 +71,23 @@ namespace Postbook.Definitions
 
 				using (DbDataReader reader = SqlManager.GetDataReader(sqlCommandText, CommandParameters))
 				{
-				if (reader.HasRows)
-				{
-					reader.Read();
-					DepartmentItem item = new DepartmentItem();
-					item.DepartmentID = Convert.ToInt32(reader["DEPARTMENTID"]);
-					item.Title = reader["TITLE"].ToString();
-					item.PersonID = Convert.ToInt32(reader["PERSONID"]);
-					item.Hidden = Convert.ToBoolean(reader["HIDDEN"]);
+					if (reader.HasRows)
+					{
+						reader.Read();
+						DepartmentItem item = new DepartmentItem();
+						item.DepartmentID = Convert.ToInt32(reader["DEPARTMENTID"]);
+						item.Title = reader["TITLE"].ToString();
+						item.PersonID = Convert.ToInt32(reader["PERSONID"]);
+						item.Hidden = Convert.ToBoolean(reader["HIDDEN"]);
 					
-					reader.Close();
+						reader.Close();
 
-					return item;						// return the item only if the result of the query contains data.
-				}
-				else
-				{
-					throw new System.Exception();
-				}
+						return item;						// return the item only if the result of the query contains data.
+					}
+					else
+					{
+						throw new System.Exception();
+					}
 				}
 			}
 			catch

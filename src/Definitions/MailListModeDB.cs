@@ -84,24 +84,24 @@ namespace Postbook.Definitions
                 using (DbDataReader DataReader = SqlManager.GetDataReader(Command, Parameters))
                 {
 
-                if (DataReader.HasRows)
-                {
-                    DataReader.Read();
+                    if (DataReader.HasRows)
+                    {
+                        DataReader.Read();
 
-                    MailListModeItem Item = new MailListModeItem();
+                        MailListModeItem Item = new MailListModeItem();
 
-                    Item.MailListModeID = Convert.ToInt16(DataReader["MAILLIST_MODEID"]);
-                    Item.Title = DataReader["TITLE"].ToString();
-                    if (DataReader["ORDERNO"] != DBNull.Value) Item.OrderNo = Convert.ToInt32(DataReader["ORDERNO"]); else Item.OrderNo = null;
+                        Item.MailListModeID = Convert.ToInt16(DataReader["MAILLIST_MODEID"]);
+                        Item.Title = DataReader["TITLE"].ToString();
+                        if (DataReader["ORDERNO"] != DBNull.Value) Item.OrderNo = Convert.ToInt32(DataReader["ORDERNO"]); else Item.OrderNo = null;
 
-                    DataReader.Close();
+                        DataReader.Close();
 
-                    return Item;
-                }
-                else
-                {
-                    throw new Exception();
-                }
+                        return Item;
+                    }
+                    else
+                    {
+                        throw new Exception();
+                    }
                 }
             }
             catch

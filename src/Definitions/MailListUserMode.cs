@@ -120,38 +120,38 @@ namespace Postbook.Definitions
                 {
 
 
-                //Records found
-                if (DataReader.HasRows)
-                {
-                    //Fetch the first database entry
-                    DataReader.Read();
-                    MailListUserModeItem Item = new MailListUserModeItem();
-
-                    Item.MailListUserModeID = Convert.ToInt16(DataReader["MAILLIST_USERMODEID"]);
-                    Item.Title = DataReader["TITLE"].ToString();
-                    //ORDERNO
-                    if (DataReader["ORDERNO"] != DBNull.Value)
+                    //Records found
+                    if (DataReader.HasRows)
                     {
-                        Item.OrderNo = Convert.ToInt32(DataReader["ORDERNO"]);
+                        //Fetch the first database entry
+                        DataReader.Read();
+                        MailListUserModeItem Item = new MailListUserModeItem();
+
+                        Item.MailListUserModeID = Convert.ToInt16(DataReader["MAILLIST_USERMODEID"]);
+                        Item.Title = DataReader["TITLE"].ToString();
+                        //ORDERNO
+                        if (DataReader["ORDERNO"] != DBNull.Value)
+                        {
+                            Item.OrderNo = Convert.ToInt32(DataReader["ORDERNO"]);
+                        }
+                        else
+                        {
+                            Item.OrderNo = null;
+                        }
+
+
+                        //Close DB connection
+                        DataReader.Close();
+
+
+                        //Return item
+                        return Item;
                     }
+                    //No records found
                     else
                     {
-                        Item.OrderNo = null;
+                        throw new Exception();
                     }
-
-
-                    //Close DB connection
-                    DataReader.Close();
-
-
-                    //Return item
-                    return Item;
-                }
-                //No records found
-                else
-                {
-                    throw new Exception();
-                }
                 }
             }
             catch

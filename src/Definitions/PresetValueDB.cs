@@ -55,25 +55,25 @@ namespace Postbook.Definitions
 
                 using (DbDataReader dr = SqlManager.GetDataReader(cmdText, cmdParams))
                 {
-                if (dr.HasRows)
-                {
-                    dr.Read();
+                    if (dr.HasRows)
+                    {
+                        dr.Read();
 
-                    PresetValueItem item = new PresetValueItem();
+                        PresetValueItem item = new PresetValueItem();
 
-                    item.PresetValueID = Convert.ToInt32(dr["PRESET_VALUEID"]);
-                    item.PresetID = Convert.ToInt16(dr["PRESETID"]);
-                    item.StringValue = dr["S_VALUE"].ToString();
+                        item.PresetValueID = Convert.ToInt32(dr["PRESET_VALUEID"]);
+                        item.PresetID = Convert.ToInt16(dr["PRESETID"]);
+                        item.StringValue = dr["S_VALUE"].ToString();
 
-                    if (dr["ORDERNO"] != System.DBNull.Value)
-                        item.OrderNo = Convert.ToInt32(dr["ORDERNO"]);
-                    else
-                        item.OrderNo = null;
+                        if (dr["ORDERNO"] != System.DBNull.Value)
+                            item.OrderNo = Convert.ToInt32(dr["ORDERNO"]);
+                        else
+                            item.OrderNo = null;
 
-                    dr.Close();
+                        dr.Close();
 
-                    return item;
-                }
+                        return item;
+                    }
                 }
 
                 throw new Exception();
