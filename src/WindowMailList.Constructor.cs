@@ -14,9 +14,9 @@ namespace Postbook
 {
 	public partial class WindowMailList
 	{
-		#region メソッド - 生成
+		#region Methoden - Konstruktor
 
-		#region 生成 - パウンディング
+		#region Private Felder
 
 		private bool saveStatusOnClosed = true;
 		private bool refreshOnChange = true;
@@ -24,7 +24,7 @@ namespace Postbook
 		#endregion
 
 		///  <summary>
-		///  コンストラクター
+		///  Konstruktor
 		///  </summary>
 		public WindowMailList()
 		{
@@ -34,10 +34,10 @@ namespace Postbook
 
 			InitializeComponent();
 
-			try {	// エラーハンドリング
-                #region ウィンドウサイズ・座標設定
+			try {	// Fehlerbehandlung
+                #region Fenstergröße und -position
 
-                // ウィンドウサイズ・座標設定
+                // Fenstergröße und -position festlegen
                 if (GlobalConfiguration.ReferToPerson && UserConfiguration.MailListWidth != null && UserConfiguration.MailListHeight != null && UserConfiguration.MailListLeft != null && UserConfiguration.MailListTop != null) {
 					WindowState           = WindowState.Normal;
 					WindowStartupLocation = WindowStartupLocation.Manual;
@@ -56,25 +56,25 @@ namespace Postbook
 				}
 
 				#endregion
-                #region ズームレベル設定
+                #region Zoomstufe
 
-                // ズームレベル設定
+                // Zoomstufe festlegen
                 if (GlobalConfiguration.ReferToPerson && UserConfiguration.DefaultZoomLevel != null) {
 					ScaleFactor = (float) UserConfiguration.DefaultZoomLevel.Value / 100f;
 				}
 
 				#endregion
 
-				#region タイトル設定
+				#region Fenstertitel
 
-				// タイトル設定
+				// Fenstertitel festlegen
 				Title = Common.GetWindowTitle();
 
 				#endregion
 
-                #region 列情報
+                #region Spalteninformationen
 
-                // 列情報
+                // Spalteninformationen ermitteln
                 if (GlobalConfiguration.ReferToPerson && UserConfiguration.MailListColumnInfosInbox != null) {
 					dataGrid1_columnInfosInbox = UserConfiguration.MailListColumnInfosInbox;
 				} else if (LocalConfiguration.MailListColumnInfosInbox != null) {
@@ -93,490 +93,490 @@ namespace Postbook
 
 				#endregion
 
-				#region コマンド処理登録
+				#region Befehlsbindungen registrieren
 
-				#region メニュー -> 操作 - 受信
+				#region Menü -> Datei - Posteingang
 
 				new CommandBinding(routedCommandFileInbox, mnuFileInbox_Executed, mnuFileInbox_CanExecute);
 				routedCommandFileInbox.InputGestures.Add(new KeyGesture(Key.I, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 操作 - 発送
+				#region Menü -> Datei - Postausgang
 
 				new CommandBinding(routedCommandFileSent, mnuFileSent_Executed, mnuFileSent_CanExecute);
 				routedCommandFileSent.InputGestures.Add(new KeyGesture(Key.S, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 操作 - 印刷・エクスポート
+				#region Menü -> Datei - Liste drucken/exportieren
 
 				new CommandBinding(routedCommandFilePrintExport, mnuFilePrintExport_Executed, mnuFilePrintExport_CanExecute);
 				routedCommandFilePrintExport.InputGestures.Add(new KeyGesture(Key.P, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 操作 - 本日の受発信状況
+				#region Menü -> Datei - Statusbericht Posteingang/Postausgang
 
 				new CommandBinding(routedCommandFileInboxSentStatus, mnuFileInboxSentStatus_Executed, mnuFileInboxSentStatus_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 操作 - 終了
+				#region Menü -> Datei - Beenden
 
 				new CommandBinding(routedCommandFileQuit, mnuFileQuit_Executed, mnuFileQuit_CanExecute);
 				routedCommandFileQuit.InputGestures.Add(new KeyGesture(Key.Q, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 受信 - 外部手紙を追加
+				#region Menü -> Posteingang - Hinzufügen - Extern
 
 				new CommandBinding(routedCommandInboxAddExternal, mnuInboxAddExternal_Executed, mnuInboxAddExternal_CanExecute);
 				routedCommandInboxAddExternal.InputGestures.Add(new KeyGesture(Key.F7));
 
 				#endregion
 
-				#region メニュー -> 受信 - 内部手紙を追加
+				#region Menü -> Posteingang - Hinzufügen - Intern
 
 				new CommandBinding(routedCommandInboxAddInternal, mnuInboxAddInternal_Executed, mnuInboxAddInternal_CanExecute);
 				routedCommandInboxAddInternal.InputGestures.Add(new KeyGesture(Key.F8));
 
 				#endregion
 
-				#region メニュー -> 受信 - 手紙を転送
+				#region Menü -> Posteingang - Weiterleiten
 
 				new CommandBinding(routedCommandInboxRedirect, mnuInboxRedirect_Executed, mnuInboxRedirect_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 手紙を編集
+				#region Menü -> Posteingang - Bearbeiten
 
 				new CommandBinding(routedCommandInboxEdit, mnuInboxEdit_Executed, mnuInboxEdit_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 手紙を照会
+				#region Menü -> Posteingang - Anzeigen
 
 				new CommandBinding(routedCommandInboxView, mnuInboxView_Executed, mnuInboxView_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 手紙を削除
+				#region Menü -> Posteingang - Löschen
 
 				new CommandBinding(routedCommandInboxDelete, mnuInboxDelete_Executed, mnuInboxDelete_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 複写を追加
+				#region Menü -> Posteingang - Duplikat hinzufügen
 
 				new CommandBinding(routedCommandInboxAddDuplicate, mnuInboxAddDuplicate_Executed, mnuInboxAddDuplicate_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 関連手紙を追加
+				#region Menü -> Posteingang - Zugehörigen Postausgang hinzufügen
 
 				new CommandBinding(routedCommandInboxAddCorresponding, mnuInboxAddCorresponding_Executed, mnuInboxAddCorresponding_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 添付文書
+				#region Menü -> Posteingang - Dokumente
 
 				new CommandBinding(routedCommandInboxDocuments, mnuInboxDocuments_Executed, mnuInboxDocuments_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 注記
+				#region Menü -> Posteingang - Notizen
 
 				new CommandBinding(routedCommandInboxNotes, mnuInboxNotes_Executed, mnuInboxNotes_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 受領証ラベルを印刷（標準設定）
+				#region Menü -> Posteingang - Eingangsetikett drucken - Mit Standardeinstellungen
 
 				new CommandBinding(routedCommandInboxPrintReceiptLabelDefaultConfiguration, mnuInboxPrintReceiptLabelDefaultConfiguration_Executed, mnuInboxPrintReceiptLabelDefaultConfiguration_CanExecute);
 				routedCommandInboxPrintReceiptLabelDefaultConfiguration.InputGestures.Add(new KeyGesture(Key.F9));
 
 				#endregion
 
-				#region メニュー -> 受信 - 受領証ラベルを印刷（ラベル市販用紙手動設定）
+				#region Menü -> Posteingang - Eingangsetikett drucken - Manuell
 
 				new CommandBinding(routedCommandInboxPrintReceiptLabelManualConfiguration, mnuInboxPrintReceiptLabelManualConfiguration_Executed, mnuInboxPrintReceiptLabelManualConfiguration_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 表列の設定を標準に戻す
+				#region Menü -> Posteingang - Spalten - Spalten zurücksetzen
 
 				new CommandBinding(routedCommandInboxColumnsReset, mnuInboxColumnsReset_Executed, mnuInboxColumnsReset_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 自動仕分け作業
+				#region Menü -> Posteingang - AutoArchivierung
 
 				new CommandBinding(routedCommandInboxAutoArchiving, mnuInboxAutoArchiving_Executed, mnuInboxAutoArchiving_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 受信が発送に該当しましたので受信から発送へ移動します
+				#region Menü -> Posteingang - Berichtigung - In Postausgang konvertieren
 
 				new CommandBinding(routedCommandInboxConvertToSent, mnuInboxConvertToSent_Executed, mnuInboxConvertToSent_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 受信 - 集配担当者を変更
+				#region Menü -> Posteingang - Berichtigung - Postboten ändern
 
 				new CommandBinding(routedCommandInboxChangePostman, mnuInboxChangePostman_Executed, mnuInboxChangePostman_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 外部手紙を追加
+				#region Menü -> Postausgang - Hinzufügen - Extern
 
 				new CommandBinding(routedCommandSentAddExternal, mnuSentAddExternal_Executed, mnuSentAddExternal_CanExecute);
 				routedCommandSentAddExternal.InputGestures.Add(new KeyGesture(Key.F10));
 
 				#endregion
 
-				#region メニュー -> 発送 - 内部手紙を追加
+				#region Menü -> Postausgang - Hinzufügen - Intern
 
 				new CommandBinding(routedCommandSentAddInternal, mnuSentAddInternal_Executed, mnuSentAddInternal_CanExecute);
 				routedCommandSentAddInternal.InputGestures.Add(new KeyGesture(Key.F11));
 
 				#endregion
 
-				#region メニュー -> 発送 - プリセットから手紙を追加
+				#region Menü -> Postausgang - Hinzufügen - Aus Vorlage
 
 				new CommandBinding(routedCommandSentAddPreset, mnuSentAddPreset_Executed, mnuSentAddPreset_CanExecute);
 				routedCommandSentAddPreset.InputGestures.Add(new KeyGesture(Key.F12));
 
 				#endregion
 
-				#region メニュー -> 発送 - 手紙を転送
+				#region Menü -> Postausgang - Weiterleiten
 
 				new CommandBinding(routedCommandSentRedirect, mnuSentRedirect_Executed, mnuSentRedirect_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 手紙を編集
+				#region Menü -> Postausgang - Bearbeiten
 
 				new CommandBinding(routedCommandSentEdit, mnuSentEdit_Executed, mnuSentEdit_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 手紙を照会
+				#region Menü -> Postausgang - Anzeigen
 
 				new CommandBinding(routedCommandSentView, mnuSentView_Executed, mnuSentView_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 手紙を削除
+				#region Menü -> Postausgang - Löschen
 
 				new CommandBinding(routedCommandSentDelete, mnuSentDelete_Executed, mnuSentDelete_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 複写を追加
+				#region Menü -> Postausgang - Duplikat hinzufügen
 
 				new CommandBinding(routedCommandSentAddDuplicate, mnuSentAddDuplicate_Executed, mnuSentAddDuplicate_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 関連手紙を追加
+				#region Menü -> Postausgang - Zugehörigen Posteingang hinzufügen
 
 				new CommandBinding(routedCommandSentAddCorresponding, mnuSentAddCorresponding_Executed, mnuSentAddCorresponding_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 添付文書
+				#region Menü -> Postausgang - Dokumente
 
 				new CommandBinding(routedCommandSentDocuments, mnuSentDocuments_Executed, mnuSentDocuments_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 注記
+				#region Menü -> Postausgang - Notizen
 
 				new CommandBinding(routedCommandSentNotes, mnuSentNotes_Executed, mnuSentNotes_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 郵便物ラベルを印刷（標準設定）
+				#region Menü -> Postausgang - Adressetikett drucken - Mit Standardeinstellungen
 
 				new CommandBinding(routedCommandSentPrintAddressLabelDefaultConfiguration, mnuSentPrintAddressLabelDefaultConfiguration_Executed, mnuSentPrintAddressLabelDefaultConfiguration_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 郵便物ラベルを印刷（ラベル市販用紙手動設定）
+				#region Menü -> Postausgang - Adressetikett drucken - Manuell
 
 				new CommandBinding(routedCommandSentPrintAddressLabelManualConfiguration, mnuSentPrintAddressLabelManualConfiguration_Executed, mnuSentPrintAddressLabelManualConfiguration_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 郵便物ラベルを印刷（Avery L7163：14面）
+				#region Menü -> Postausgang - Adressetikett drucken - Etikettenbogen L7163
 
 				new CommandBinding(routedCommandSentPrintAddressLabelL7163, mnuSentPrintAddressLabelL7163_Executed, mnuSentPrintAddressLabelL7163_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 表列の設定を標準に戻す
+				#region Menü -> Postausgang - Spalten - Spalten zurücksetzen
 
 				new CommandBinding(routedCommandSentColumnsReset, mnuSentColumnsReset_Executed, mnuSentColumnsReset_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 自動仕分け作業
+				#region Menü -> Postausgang - AutoArchivierung
 
 				new CommandBinding(routedCommandSentAutoArchiving, mnuSentAutoArchiving_Executed, mnuSentAutoArchiving_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 発送が受信に該当しましたので発送から受信へ移動します
+				#region Menü -> Postausgang - Berichtigung - In Posteingang konvertieren
 
 				new CommandBinding(routedCommandSentConvertToInbox, mnuSentConvertToInbox_Executed, mnuSentConvertToInbox_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 発送 - 集配担当者を変更
+				#region Menü -> Postausgang - Berichtigung - Postboten ändern
 
 				new CommandBinding(routedCommandSentChangePostman, mnuSentChangePostman_Executed, mnuSentChangePostman_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 表示 - 選択条件で表示を更新
+				#region Menü -> Filter - Aktualisieren
 
 				new CommandBinding(routedCommandFilterRefresh, mnuFilterRefresh_Executed, mnuFilterRefresh_CanExecute);
 				routedCommandFilterRefresh.InputGestures.Add(new KeyGesture(Key.F5));
 
 				#endregion
 
-				#region メニュー -> 表示 - 絞込条件をリセット
+				#region Menü -> Filter - Zurücksetzen
 
 				new CommandBinding(routedCommandFilterReset, mnuFilterReset_Executed, mnuFilterReset_CanExecute);
 				routedCommandFilterReset.InputGestures.Add(new KeyGesture(Key.F6));
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 郵便物ラベルを印刷（Avery L7163：14面）
+				#region Menü -> Extras - Adressetikett drucken - Etikettenbogen L7163
 
 				new CommandBinding(routedCommandExtrasPrintAddressLabelL7163, mnuExtrasPrintAddressLabelL7163_Executed, mnuExtrasPrintAddressLabelL7163_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 郵便物ラベルを印刷（ラベル市販用紙手動設定）
+				#region Menü -> Extras - Adressetikett drucken - Manuell
 
 				new CommandBinding(routedCommandExtrasPrintAddressLabelManualConfiguration, mnuExtrasPrintAddressLabelManualConfiguration_Executed, mnuExtrasPrintAddressLabelManualConfiguration_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 自動仕分け作業
+				#region Menü -> Extras - AutoArchivierung
 
 				new CommandBinding(routedCommandExtrasAutoArchiving, mnuExtrasAutoArchiving_Executed, mnuExtrasAutoArchiving_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 相手方アドレス帳
+				#region Menü -> Extras - Adressen
 
 				new CommandBinding(routedCommandExtrasAddresses, mnuExtrasAddresses_Executed, mnuExtrasAddresses_CanExecute);
 				routedCommandExtrasAddresses.InputGestures.Add(new KeyGesture(Key.F, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 料金別累計現金表現残
+				#region Menü -> Extras - Portokasse - Statusbericht Portokasse
 
 				new CommandBinding(routedCommandExtrasPostageCashStatus, mnuExtrasPostageCashStatus_Executed, mnuExtrasPostageCashStatus_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 受払金を記入
+				#region Menü -> Extras - Portokasse - Portokasse aufladen
 
 				new CommandBinding(routedCommandExtrasPostageCashCharge, mnuExtrasPostageCashCharge_Executed, mnuExtrasPostageCashCharge_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 補助機能1
+				#region Menü -> Extras - Zusätzliche Ressourcen - Ressource 1
 
 				new CommandBinding(routedCommandExtrasAdditionalResource01, mnuExtrasAdditionalResource01_Executed, mnuExtrasAdditionalResource01_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 補助機能2
+				#region Menü -> Extras - Zusätzliche Ressourcen - Ressource 2
 
 				new CommandBinding(routedCommandExtrasAdditionalResource02, mnuExtrasAdditionalResource02_Executed, mnuExtrasAdditionalResource02_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 補助機能3
+				#region Menü -> Extras - Zusätzliche Ressourcen - Ressource 3
 
 				new CommandBinding(routedCommandExtrasAdditionalResource03, mnuExtrasAdditionalResource03_Executed, mnuExtrasAdditionalResource03_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 補助機能4
+				#region Menü -> Extras - Zusätzliche Ressourcen - Ressource 4
 
 				new CommandBinding(routedCommandExtrasAdditionalResource04, mnuExtrasAdditionalResource04_Executed, mnuExtrasAdditionalResource04_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 便利機能 - 補助機能5
+				#region Menü -> Extras - Zusätzliche Ressourcen - Ressource 5
 
 				new CommandBinding(routedCommandExtrasAdditionalResource05, mnuExtrasAdditionalResource05_Executed, mnuExtrasAdditionalResource05_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 相手方アドレスを書出し
+				#region Menü -> Einstellungen - Adressen - Exportieren
 
 				new CommandBinding(routedCommandSettingsAddressesExport, mnuSettingsAddressesExport_Executed, mnuSettingsAddressesExport_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 相手方アドレスを取込み（追加方式）
+				#region Menü -> Einstellungen - Adressen - Importieren (ergänzend)
 
 				new CommandBinding(routedCommandSettingsAddressesImportIncremental, mnuSettingsAddressesImportIncremental_Executed, mnuSettingsAddressesImportIncremental_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 相手方アドレスを取込み（完全置換）
+				#region Menü -> Einstellungen - Adressen - Importieren (vollständig)
 
 				new CommandBinding(routedCommandSettingsAddressesImportFull, mnuSettingsAddressesImportFull_Executed, mnuSettingsAddressesImportFull_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 手紙の種類を編集
+				#region Menü -> Einstellungen - Kategorien
 
 				new CommandBinding(routedCommandSettingsCategories, mnuSettingsCategories_Executed, mnuSettingsCategories_CanExecute);
 				routedCommandSettingsCategories.InputGestures.Add(new KeyGesture(Key.K, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 設定 - 媒体の種類を編集
+				#region Menü -> Einstellungen - Medien
 
 				new CommandBinding(routedCommandSettingsMedia, mnuSettingsMedia_Executed, mnuSettingsMedia_CanExecute);
 				routedCommandSettingsMedia.InputGestures.Add(new KeyGesture(Key.M, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 設定 - 担当者を編集
+				#region Menü -> Einstellungen - Personen
 
 				new CommandBinding(routedCommandSettingsPersons, mnuSettingsPersons_Executed, mnuSettingsPersons_CanExecute);
 				routedCommandSettingsPersons.InputGestures.Add(new KeyGesture(Key.E, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 設定 - 部課室を編集
+				#region Menü -> Einstellungen - Abteilungen
 
 				new CommandBinding(routedCommandSettingsDepartments, mnuSettingsDepartments_Executed, mnuSettingsDepartments_CanExecute);
 				routedCommandSettingsDepartments.InputGestures.Add(new KeyGesture(Key.D, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 設定 - 料金を登録・照会
+				#region Menü -> Einstellungen - Porto
 
 				new CommandBinding(routedCommandSettingsPostage, mnuSettingsPostage_Executed, mnuSettingsPostage_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 件名プリセットを編集
+				#region Menü -> Einstellungen - Betreffvorlagen
 
 				new CommandBinding(routedCommandSettingsPresetsSubject, mnuSettingsPresetsSubject_Executed, mnuSettingsPresetsSubject_CanExecute);
 				routedCommandSettingsPresetsSubject.InputGestures.Add(new KeyGesture(Key.B, ModifierKeys.Control));
 
 				#endregion
 
-				#region メニュー -> 設定 - ローカル設定
+				#region Menü -> Einstellungen - Lokale Einstellungen
 
 				new CommandBinding(routedCommandSettingsLocalSettings, mnuSettingsLocalSettings_Executed, mnuSettingsLocalSettings_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 共通設定
+				#region Menü -> Einstellungen - Globale Einstellungen
 
 				new CommandBinding(routedCommandSettingsGlobalSettings, mnuSettingsGlobalSettings_Executed, mnuSettingsGlobalSettings_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 共通設定 - 独自項目
+				#region Menü -> Einstellungen - Globale Einstellungen - Eigenschaften
 
 				new CommandBinding(routedCommandSettingsGlobalSettingsProperty, mnuSettingsGlobalSettingsProperty_Executed, mnuSettingsGlobalSettingsProperty_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 共通設定 - 項目名の定義
+				#region Menü -> Einstellungen - Globale Einstellungen - Bezeichnungen
 
 				new CommandBinding(routedCommandSettingsGlobalSettingsTitle, mnuSettingsGlobalSettingsTitle_Executed, mnuSettingsGlobalSettingsTitle_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - 共通設定 - 補助機能
+				#region Menü -> Einstellungen - Globale Einstellungen - Zusätzliche Ressourcen
 
 				new CommandBinding(routedCommandSettingsGlobalSettingsAdditionalResource, mnuSettingsGlobalSettingsAdditionalResource_Executed, mnuSettingsGlobalSettingsAdditionalResource_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - クライアント設定
+				#region Menü -> Einstellungen - Globale Einstellungen - Mandanten
 
 				new CommandBinding(routedCommandSettingsClients, mnuSettingsClients_Executed, mnuSettingsClients_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - データベースバックアップ
+				#region Menü -> Einstellungen - Datenbank - Sichern
 
 				new CommandBinding(routedCommandSettingsDatabaseBackup, mnuSettingsDatabaseBackup_Executed, mnuSettingsDatabaseBackup_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - データベースを保守
+				#region Menü -> Einstellungen - Datenbank - Skript ausführen
 
 				new CommandBinding(routedCommandSettingsDatabaseExecuteScript, mnuSettingsDatabaseExecuteScript_Executed, mnuSettingsDatabaseExecuteScript_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - メール編集ログのCSVを書き出し
+				#region Menü -> Einstellungen - Datenbank - Bearbeitungsprotokoll exportieren
 
 				new CommandBinding(routedCommandSettingsDatabaseExportMailEditingLog, mnuSettingsDatabaseExportMailEditingLog_Executed, mnuSettingsDatabaseExportMailEditingLog_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - ライセンスキー - ライセンスキーを申請
+				#region Menü -> Einstellungen - Lizenzschlüssel - Anfordern
 
 				new CommandBinding(routedCommandSettingsLicenseKeyRequestLicenseKey, mnuSettingsLicenseKeyRequestLicenseKey_Executed, mnuSettingsLicenseKeyRequestLicenseKey_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - ライセンスキー - ライセンスキーを変更
+				#region Menü -> Einstellungen - Lizenzschlüssel - Ändern
 
 				new CommandBinding(routedCommandSettingsLicenseKeyChangeLicenseKey, mnuSettingsLicenseKeyChangeLicenseKey_Executed, mnuSettingsLicenseKeyChangeLicenseKey_CanExecute);
 
 				#endregion
 
-				#region メニュー -> 設定 - パスワードを変更
+				#region Menü -> Einstellungen - Kennwort ändern
 
 				new CommandBinding(routedCommandSettingsChangePassword, mnuSettingsChangePassword_Executed, mnuSettingsChangePassword_CanExecute);
 
 				#endregion
 
-				#region メニュー -> ヘルプ - ユーザマニュアル
+				#region Menü -> Hilfe - Benutzerhandbuch
 
 				new CommandBinding(routedCommandHelpUserManual, mnuHelpUserManual_Executed, mnuHelpUserManual_CanExecute);
 				routedCommandHelpUserManual.InputGestures.Add(new KeyGesture(Key.F1));
 
 				#endregion
 
-				#region メニュー -> ヘルプ - 郵書システム Web サイト
+				#region Menü -> Hilfe - Postbuch im Internet
 
 				new CommandBinding(routedCommandHelpWeb, mnuHelpWeb_Executed, mnuHelpWeb_CanExecute);
 
 				#endregion
 
-				#region メニュー -> ヘルプ - ご意見・ご要望
+				#region Menü -> Hilfe - Feedback
 
 				new CommandBinding(routedCommandHelpFeedback, mnuHelpFeedback_Executed, mnuHelpFeedback_CanExecute);
 
 				#endregion
 
-				#region メニュー -> ヘルプ - 最新版を調べる
+				#region Menü -> Hilfe - Nach Aktualisierungen suchen
 
 				new CommandBinding(routedCommandHelpLookForUpdates, mnuHelpLookForUpdates_Executed, mnuHelpLookForUpdates_CanExecute);
 
 				#endregion
 
-				#region メニュー -> ヘルプ - プログラムの説明
+				#region Menü -> Hilfe - Über Postbuch
 
 				new CommandBinding(routedCommandHelpAbout, mnuHelpAbout_Executed, mnuHelpAbout_CanExecute);
 
@@ -584,16 +584,16 @@ namespace Postbook
 
 				#endregion
 
-				#region メニュー制御
+				#region Menü-Steuerung
 
-				#region メニュー -> 操作
+				#region Menü -> Datei
 
 				menu1_fileUserSwitching.IsEnabled = (GlobalConfiguration.ReferToPerson && GlobalConfiguration.EnableUserSwitching && UserSwitchingDB.GetUserAgencyItems(UserConfiguration.PersonID, PersonDB.ListStatus.OnlineItems).Count > 0);
 			    menu1_fileUserSwitching_Init();
 
                 #endregion
 
-                #region メニュー -> 受信
+                #region Menü -> Posteingang
 
                 menu1_inboxAdd.IsEnabled = (!GlobalConfiguration.ReferToPerson || UserConfiguration.AddItems);
 				menu1_inboxRedirect.Header                         = GlobalConfiguration.TitleRedirect;
@@ -614,7 +614,7 @@ namespace Postbook
 
 				#endregion
 
-				#region メニュー -> 発送
+				#region Menü -> Postausgang
 
 				menu1_sentAdd.IsEnabled = (!GlobalConfiguration.ReferToPerson || UserConfiguration.AddItems);
 				menu1_sentRedirect.Header                         = GlobalConfiguration.TitleRedirect;
@@ -635,7 +635,7 @@ namespace Postbook
 
 				#endregion
 
-				#region メニュー -> 便利機能
+				#region Menü -> Extras
 
 				menu1_extrasPrintAddressLabel.IsEnabled       = (GlobalConfiguration.EnableLabelPrinting);
 				menu1_extrasPostageCash.IsEnabled             = (GlobalConfiguration.EnablePostageCalculator);
@@ -654,7 +654,7 @@ namespace Postbook
 
 				#endregion
 
-				#region メニュー -> 設定
+				#region Menü -> Einstellungen
 
 				menu1_settingsAddresses.IsEnabled             = (GlobalConfiguration.EnableAddressExportImport && (!GlobalConfiguration.ReferToPerson || UserConfiguration.SystemAdministration));
 
@@ -666,7 +666,7 @@ namespace Postbook
 
 				#endregion
 
-				#region ツールバー制御
+				#region Toolbar-Steuerung
 
 				toolBar1_addExternal.IsEnabled                = (!GlobalConfiguration.ReferToPerson || UserConfiguration.AddItems);
 				toolBar1_addInternal.IsEnabled                = (!GlobalConfiguration.ReferToPerson || UserConfiguration.AddItems);
@@ -674,7 +674,7 @@ namespace Postbook
 
 				#endregion
 
-				#region 絞込フィルター制御
+				#region Filter-Box-Steuerung
 
 				BoxFilter_grp1.Visibility                     = Common.GetVisibility(GlobalConfiguration.ReferToPerson, true);
 				BoxFilter_radUserMode4.Content                = GlobalConfiguration.TitleRedirector;
@@ -727,16 +727,16 @@ namespace Postbook
 
 				#endregion
 
-				#region 表表示項目制御
+				#region Tabellen-Steuerung
 
-				// 行交互の背景色
+				// Hintergrundfarbe für alternierende Zeilen
 				var alternatingRowsBackColor = Common.GetAlternatingRowsBackColor();
 
 				if (alternatingRowsBackColor != null) {
                     dataGrid1.AlternatingRowBackground = (new SolidColorBrush((System.Windows.Media.Color) alternatingRowsBackColor));
 				}
 
-				// 列標題に付属設定制御（ヘッダの文字列長に合わせて列幅は変化するので、非表示を使用すると空間が空くので・・・）
+				// Spaltenüberschriften gemäß Konfiguration setzen (die Spaltenbreite richtet sich nach der Länge des Überschrifttextes, beim Ausblenden würde daher eine Lücke entstehen ...)
 				dataGrid1_colInternalDate_tbHeader.Text            = GlobalConfiguration.TitleInternalDate;
 				dataGrid1_colInternalDate_tbHeader.ToolTip         = GlobalConfiguration.TitleInternalDate;
 				dataGrid1_colFiling_tbHeader.Text                  = GlobalConfiguration.TitleFiling;
@@ -760,7 +760,7 @@ namespace Postbook
 				dataGrid1_colPropertyText02_tbHeader.Text          = GlobalConfiguration.TitleMailPropertyText02;
 				dataGrid1_colPropertyText02_tbHeader.ToolTip       = GlobalConfiguration.TitleMailPropertyText02;
 
-				// コンテキストメニュー制御
+				// Kontextmenü-Steuerung
 				var dataGrid1_contextMenu1                         = (ContextMenu) dataGrid1.Resources["dataGrid1_contextMenu1"];
 
 				dataGrid1_contextMenu1.LayoutTransform             = gridScaleTransform;
@@ -772,7 +772,7 @@ namespace Postbook
 
                 #endregion
 
-				#region 表示モード制御
+				#region Anzeigemodus-Steuerung
 
 				if (GlobalConfiguration.ReferToPerson) {
 					WindowMode = UserConfiguration.MailListDefaultMode;
@@ -782,7 +782,7 @@ namespace Postbook
 
 				#endregion
 
-				#region ステータスバー制御
+				#region Statusleisten-Steuerung
 
 				statusBar1_customerName.Content                    = GlobalConfiguration.CustomerName;
 
@@ -805,8 +805,8 @@ namespace Postbook
 
                 #endregion
 				
-			} catch (Exception ex) {	// エラーハンドリング
-				TaskDialog.ShowError(string.Empty, string.Empty, ex, true);	// エラーダイアログ表示
+			} catch (Exception ex) {	// Fehlerbehandlung
+				TaskDialog.ShowError(string.Empty, string.Empty, ex, true);	// Fehlerdialog anzeigen
 			}
 		}
 

@@ -8,17 +8,17 @@ using HttpUtility = System.Web.HttpUtility;
 namespace Postbook.BingMaps
 {
     /// <summary>
-    /// Помощник по работе с Bing Maps
+    /// Hilfsklasse für den Zugriff auf Bing Maps
     /// </summary>
     public static class BingMapsHelper
     {
         /// <summary>
-        /// Получает информацию об адресе
+        /// Ermittelt Informationen zu einer Adresse
         /// </summary>
-        /// <param name="addressLine">Адрес</param>
-        /// <param name="postalCode">Почтовый индекс</param>
-        /// <param name="locality">Город</param>
-        /// <returns>Информация об адресе</returns>
+        /// <param name="addressLine">Adresse</param>
+        /// <param name="postalCode">Postleitzahl</param>
+        /// <param name="locality">Ort</param>
+        /// <returns>Informationen zur Adresse</returns>
         /// <exception cref="ArgumentException"></exception>
         /// <exception cref="System.Net.Http.HttpRequestException"></exception>
         /// <exception cref="System.Collections.Generic.KeyNotFoundException"></exception>
@@ -75,10 +75,10 @@ namespace Postbook.BingMaps
         }
 
         /// <summary>
-        /// Получает информацию об адресе
+        /// Ermittelt Informationen zu einer Adresse
         /// </summary>
-        /// <param name="query">Строка запроса</param>
-        /// <returns>Информация об адресе</returns>
+        /// <param name="query">Suchanfrage</param>
+        /// <returns>Informationen zur Adresse</returns>
         /// <exception cref="ArgumentException"></exception>
         /// <exception cref="System.Net.Http.HttpRequestException"></exception>
         /// <exception cref="System.Collections.Generic.KeyNotFoundException"></exception>
