@@ -531,7 +531,7 @@ namespace Postbook.Definitions
                     p.Add(new CommandParameter("@PARAM03", DbType.String, Common.EncryptRijndael(Password)));
                 }
                 
-                var dataReader = SqlManager.GetDataReader(comStr, p);
+                using (var dataReader = SqlManager.GetDataReader(comStr, p))
 
                 if (dataReader.HasRows)
                 {
@@ -545,7 +545,6 @@ namespace Postbook.Definitions
                 }
                 else
                 {
-                    dataReader.Close();
                     throw new Exception();
                 }
             }
@@ -571,7 +570,7 @@ namespace Postbook.Definitions
 
                 p.Add(new CommandParameter("@PARAM01", DbType.Guid, UID));
 
-                var dataReader = SqlManager.GetDataReader(comStr, p);
+                using (var dataReader = SqlManager.GetDataReader(comStr, p))
 
                 if (dataReader.HasRows)
                 {
@@ -585,7 +584,6 @@ namespace Postbook.Definitions
                 }
                 else
                 {
-                    dataReader.Close();
                     throw new Exception();
                 }
             }
@@ -616,7 +614,7 @@ namespace Postbook.Definitions
 
                 p.Add(new CommandParameter("@PARAM01", DbType.String, WinSID));
 
-                var dataReader = SqlManager.GetDataReader(comStr, p);
+                using (var dataReader = SqlManager.GetDataReader(comStr, p))
 
                 if (dataReader.HasRows)
                 {
@@ -630,7 +628,6 @@ namespace Postbook.Definitions
                 }
                 else
                 {
-                    dataReader.Close();
                     throw new Exception();
                 }
             }
