@@ -691,6 +691,8 @@ namespace Postbook.Data
 					{
 						sqlLoader.CloseConnection(ref connection);
 					}
+
+					throw;
 				}
 			}
 
@@ -717,6 +719,8 @@ namespace Postbook.Data
 					{
 						sqlLoader.CloseConnection(ref connection);
 					}
+
+					throw;
 				}
 			}
 

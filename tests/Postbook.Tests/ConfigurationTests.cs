@@ -240,15 +240,14 @@ namespace Postbook.Tests
         }
 
         [Fact]
-        public void DataTableIsReadAndEmptyOnError()
+        public void DataTableIsReadAndFailsOnError()
         {
             DataTable table = SqlManager.GetDataTable("SELECT S_VALUE FROM T_GLOBAL_CONFIGURATION WHERE TITLE = @PARAM01",
                 new List<CommandParameter> { new CommandParameter("@PARAM01", DbType.String, "DaysEvaluation") });
             Assert.Equal("30", Assert.Single(table.Rows.Cast<DataRow>())["S_VALUE"]);
 
-            table = SqlManager.GetDataTable("SELECT S_VALUE FROM T_FEHLT");
-            Assert.Empty(table.Rows);
-            Assert.Empty(table.Columns);
+            // a query that fails is an error (the exports show it), not a table without rows
+            Assert.ThrowsAny<Exception>(() => SqlManager.GetDataTable("SELECT S_VALUE FROM T_FEHLT"));
         }
 
         [Fact]
