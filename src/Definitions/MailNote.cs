@@ -479,9 +479,9 @@ namespace Postbook.Definitions
         /// Returns the latest inserted mail note ID
         /// </summary>
         /// <returns></returns>
-        public static short GetLatestMailNoteID()
+        public static int GetLatestMailNoteID()
         {
-            return Convert.ToInt16(SqlManager.GetScalarCommandResult("SELECT MAX(MAIL_NOTEID) AS MAXIMUM FROM T_MAIL_NOTE"));
+            return Convert.ToInt32(SqlManager.GetScalarCommandResult("SELECT MAX(MAIL_NOTEID) AS MAXIMUM FROM T_MAIL_NOTE"));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Postbook.Configuration;
+using Postbook.Data;
 using Postbook.Definitions;
 using Xunit;
 using static Postbook.Tests.PersonTests;
@@ -88,6 +89,9 @@ namespace Postbook.Tests
             Assert.Equal("Rückruf erbeten", note.Note);
             Assert.Null(note.PersonID1);
             Assert.Equal(note.MailNoteID, MailNoteDB.GetLatestMailNoteID());
+            // note IDs are int: one above 32767 is still read back as the latest
+            SqlManager.GetNonQueryCommandResult("UPDATE T_MAIL_NOTE SET MAIL_NOTEID = 40000 WHERE MAIL_NOTEID = " + note.MailNoteID);
+            Assert.Equal(40000, MailNoteDB.GetLatestMailNoteID());
         }
 
         [Fact]
