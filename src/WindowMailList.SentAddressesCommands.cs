@@ -603,15 +603,21 @@ namespace Postbook {
                             }
                         }
 
-                        // AdressDB leeren
-                        SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS");
+                        // Bisherige Adressen merken, sie werden erst nach dem vollständigen Einfügen gelöscht
+                        var Maximum = SqlManager.GetScalarCommandResult("SELECT MAX(ADDRESSID) AS MAXIMUM FROM T_ADDRESS");
+                        var Parameters = new List<CommandParameter> { new CommandParameter("@PARAM01", DbType.Int32, Maximum is DBNull ? 0 : Convert.ToInt32(Maximum)) };
 
                         // Zwischenspeicher in AdressDB einfügen
                         foreach (AddressItem Item in AddressList) {
                             if (AddressDB.AddNew(Item) != ReturnValue.NoError) {
+                                // Bereits eingefügte Adressen entfernen, das bisherige Adressbuch bleibt erhalten
+                                SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS WHERE ADDRESSID > @PARAM01", Parameters);
                                 throw new Exception();
                             }
                         }
+
+                        // AdressDB leeren (bisherige Adressen)
+                        SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS WHERE ADDRESSID <= @PARAM01", Parameters);
 
                         TaskDialog.ShowInformation(Properties.Resources.MessageText059, "", false);
                     }

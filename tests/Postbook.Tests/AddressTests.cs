@@ -186,12 +186,12 @@ namespace Postbook.Tests
             string q = GlobalConfiguration.CsvQualifier, d = GlobalConfiguration.CsvDelimiter;
             Assert.Equal(new[] { "1", "Herr", "Müller" }, Common.SplitDelimitedRow("1" + d + q + "Herr" + q + d + "Müller", d, q, true));
 
-            // full import: the handler checks every row, empties T_ADDRESS, then adds each row
+            // full import: the handler checks every row, adds each row, then deletes the addresses it held before
             List<AddressItem> items = rows.Select(ImportRow).ToList();
             Assert.All(items, i => Assert.Equal(ReturnValue.NoError, i.ValidationResult));
-            SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS");
-            Assert.Equal(0, AddressDB.GetItemsCount("", false));
+            var before = new List<CommandParameter> { new CommandParameter("@PARAM01", DbType.Int32, Convert.ToInt32(SqlManager.GetScalarCommandResult("SELECT MAX(ADDRESSID) AS MAXIMUM FROM T_ADDRESS"))) };
             foreach (AddressItem i in items) Assert.Equal(ReturnValue.NoError, AddressDB.AddNew(i));
+            SqlManager.GetNonQueryCommandResult("DELETE FROM T_ADDRESS WHERE ADDRESSID <= @PARAM01", before);
 
             Assert.Equal(rows.Count, AddressDB.GetItemsCount("", false));
             AddressItem b = (AddressItem)Assert.Single(AddressDB.GetItems(name, false, -1));
